@@ -36,5 +36,7 @@ namespace DTO
         public long ClassTypeId { get; set; }
 
         public DateTime RegistrationDate { get; set; }
+
+        public int Privilage { get; set; }
     }
 }

@@ -11,10 +11,10 @@ namespace PriviRex.Helpers
         /// Content comes from a callback rather than a value; both content and headers default to
         /// null, so either can be omitted.
         /// </summary>
-        Task<T> SendAsync<T>(string url, HttpMethod method, Func<Object> getContent = null,
-            Dictionary<string, string> getHeader = null);
-        T Send<T>(string url, HttpMethod method, Func<Object> getContent = null,
-            Dictionary<string, string> getHeader = null);
+        Task<T> SendAsync<T>(string url, HttpMethod method, Func<Object> bodyProvider = null,
+            Dictionary<string, string> headers = null);
+        T Send<T>(string url, HttpMethod method, Func<Object> bodyProvider = null,
+            Dictionary<string, string> headers = null);
 
         /// <summary>
         /// Overload taking headers with no content.

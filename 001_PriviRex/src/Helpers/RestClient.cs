@@ -21,21 +21,21 @@ namespace PriviRex.Helpers
         }
 
 
-        public async Task<T> SendAsync<T>(string url, HttpMethod method, Func<object> getContent = null,
-            Dictionary<string, string> getHeader = null)
+        public async Task<T> SendAsync<T>(string url, HttpMethod method, Func<object> bodyProvider = null,
+            Dictionary<string, string> headers = null)
         {
             // A null header set means the stored bearer token and region id are used. An empty
             // dictionary sends no headers.
-            if (getHeader == null)
+            if (headers == null)
             {
-                getHeader = new Dictionary<string, string>()
+                headers = new Dictionary<string, string>()
                 {
                     {"Authorization", $"Bearer {GlobalSettingsHelper.Instance.AuthToken}"},
                     {"Region" , $"{GlobalSettingsHelper.Instance.ApplicantRegionId}"}
                 };
             }
 
-            var request = BuildRequest(url, method, getContent, getHeader);
+            var request = BuildRequest(url, method, bodyProvider, headers);
             var response = await SendInternal(request);
             if (response.IsSuccessStatusCode) return await _contentConverter.Deserialize<T>(response.Content);
             return await WrapHttpError<T>(response.Content);
@@ -44,19 +44,19 @@ namespace PriviRex.Helpers
         /// <summary>
         /// Blocks on .Result, so calling it on the UI thread can deadlock or freeze the app.
         /// </summary>
-        public T Send<T>(string url, HttpMethod method, Func<object> getContent = null,
-            Dictionary<string, string> getHeader = null)
+        public T Send<T>(string url, HttpMethod method, Func<object> bodyProvider = null,
+            Dictionary<string, string> headers = null)
         {
-            if (getHeader == null)
+            if (headers == null)
             {
-                getHeader = new Dictionary<string, string>()
+                headers = new Dictionary<string, string>()
                 {
                     {"Authorization", $"Bearer {GlobalSettingsHelper.Instance.AuthToken}"},
                     {"Region" , $"{GlobalSettingsHelper.Instance.ApplicantRegionId}"}
                 };
             }
 
-            var request = BuildRequest(url, method, getContent, getHeader);
+            var request = BuildRequest(url, method, bodyProvider, headers);
             var response = SendInternal(request).Result;
             if (response.IsSuccessStatusCode) return _contentConverter.Deserialize<T>(response.Content).Result;
             return WrapHttpError<T>(response.Content).Result;

@@ -1,5 +1,4 @@
 using Plugin.Media;
-using privirex;
 using PriviRex.Basics;
 using PriviRex.Helpers;
 using PriviRex.Models;
@@ -223,16 +222,16 @@ namespace PriviRex.ViewModels
                 bool isRu = GlobalSettingsHelper.Instance.CurrentCulture == "ru-Ru";
                 // The keys are 0 to 4, 6 and 7. A value returned by the server that is not among
                 // these keys makes the indexer below throw KeyNotFoundException.
-                Dictionary<int, PrivilageTexts> dicitonary = new Dictionary<int, PrivilageTexts>();
-                dicitonary.Add(0, new PrivilageTexts { En = "", Ru = "Без льгот", Kk = "Жеңілдіксіз" });
-                dicitonary.Add(1, new PrivilageTexts { En = "", Ru = "Льготник", Kk = "Жеңілдік берілген адам" });
-                dicitonary.Add(2, new PrivilageTexts { En = "", Ru = "Дети из многодетных семей", Kk = "Көпбалалы отбасы" });
-                dicitonary.Add(3, new PrivilageTexts { En = "", Ru = "Дети, законные представители которых являются инвалидами", Kk = "Мүгедектер" });
-                dicitonary.Add(4, new PrivilageTexts { En = "", Ru = "Дети военнослужащих или сотрудников специальных государственных органов", Kk = "Әскери қызметкерлердің және арнайы мемлекеттік органдардың қызметкерлерінің балалары" });
-                dicitonary.Add(6, new PrivilageTexts { En = "", Ru = "Дети, оставшиеся без попечения родителей и дети-сироты", Kk = "Жетім балалар" });
-                dicitonary.Add(7, new PrivilageTexts { En = "", Ru = "Дети с особыми образовательными потребностями", Kk = "Ерекше білім қажеттіліктері бар балалар" });
+                Dictionary<int, LocalizedString> dicitonary = new Dictionary<int, LocalizedString>();
+                dicitonary.Add(0, new LocalizedString { En = "", Ru = "Без льгот", Kk = "Жеңілдіксіз" });
+                dicitonary.Add(1, new LocalizedString { En = "", Ru = "Льготник", Kk = "Жеңілдік берілген адам" });
+                dicitonary.Add(2, new LocalizedString { En = "", Ru = "Дети из многодетных семей", Kk = "Көпбалалы отбасы" });
+                dicitonary.Add(3, new LocalizedString { En = "", Ru = "Дети, законные представители которых являются инвалидами", Kk = "Мүгедектер" });
+                dicitonary.Add(4, new LocalizedString { En = "", Ru = "Дети военнослужащих или сотрудников специальных государственных органов", Kk = "Әскери қызметкерлердің және арнайы мемлекеттік органдардың қызметкерлерінің балалары" });
+                dicitonary.Add(6, new LocalizedString { En = "", Ru = "Дети, оставшиеся без попечения родителей и дети-сироты", Kk = "Жетім балалар" });
+                dicitonary.Add(7, new LocalizedString { En = "", Ru = "Дети с особыми образовательными потребностями", Kk = "Ерекше білім қажеттіліктері бар балалар" });
                 var restClient = DependencyService.Resolve<IRestClient>();
-                var url = string.Format(API_URL.AwaliablePrivilages_Uri, PrivilagePurpose.ForPreschoolChildren);
+                var url = string.Format(API_URL.AwaliablePrivilages_Uri, PrivilagePurpose.Changing);
                 var result = await restClient.SendAsync<SimpleResponse<DTO.Responses.PrivilageDto[]>>(url, HttpMethod.Get, _defaultHeaders); 
                 if (result.IsSuccess)
                 {

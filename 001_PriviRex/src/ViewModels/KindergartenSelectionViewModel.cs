@@ -11,7 +11,6 @@ using PriviRex.Requests;
 using PriviRex.Resources;
 using PriviRex.Views;
 using DTO;
-using DTO.Requests;
 using DTO.Responses;
 using Xamarin.Forms;
 

@@ -5,7 +5,6 @@ namespace PriviRex.Views
     using DAL.Entities;
     using DTO;
     using DTO.Responses;
-    using DTO.Requests;
     using Helpers;
     using Newtonsoft.Json;
     using Plugin.Permissions;

@@ -4,8 +4,8 @@ using System.Collections.Generic;
 namespace DTO.Responses
 {
     /// <summary>
-    /// School request details; Child here is DTO.Child, since this namespace declares no Child of
-    /// its own.
+    /// School request details; Child here is DTO.Responses.Child, with its fields as text, not
+    /// DTO.Child.
     /// </summary>
     public class SchoolDetailInfo
     {

@@ -2,7 +2,7 @@ namespace PriviRex.DAL.Entities
 {
     using Realms;
 
-    internal class DocumentOutput : RealmObject, IRefEntity
+    internal class DocumentOutput : RealmObject, IRefEntity, IEntity
     {
         #region Properties
 

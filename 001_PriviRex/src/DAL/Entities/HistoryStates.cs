@@ -2,7 +2,7 @@ namespace PriviRex.DAL.Entities
 {
     using Realms;
 
-    internal class HistoryStates : RealmObject, IRefEntity
+    internal class HistoryStates : RealmObject, IRefEntity, IEntity
     {
         #region Properties
 

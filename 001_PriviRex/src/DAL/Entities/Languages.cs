@@ -7,7 +7,7 @@ namespace PriviRex.DAL.Entities
     /// reflection.
     /// </summary>
     [Preserve(AllMembers = true)]
-    internal class Languages : RealmObject, IRefEntity
+    internal class Languages : RealmObject, IRefEntity, IEntity
     {
         #region Properties
 

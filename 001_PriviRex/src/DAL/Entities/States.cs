@@ -2,7 +2,7 @@ namespace PriviRex.DAL.Entities
 {
     using Realms;
 
-    internal class States : RealmObject, IRefEntity
+    internal class States : RealmObject, IRefEntity, IEntity
     {
         #region Properties
 

@@ -2,7 +2,7 @@ namespace PriviRex.DAL.Entities
 {
     using Realms;
 
-    internal class Statuses : RealmObject, IRefEntity
+    internal class Statuses : RealmObject, IRefEntity, IEntity
     {
         #region Properties
 

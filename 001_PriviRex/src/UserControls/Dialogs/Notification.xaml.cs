@@ -12,7 +12,7 @@ namespace PriviRex.UserControls.Dialogs
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Notification : Rg.Plugins.Popup.Pages.PopupPage
     {
-        private readonly ApiService _service;
+        private readonly IRestClient _service;
 
         public Notification()
         {

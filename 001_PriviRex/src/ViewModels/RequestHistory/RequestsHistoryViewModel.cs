@@ -10,12 +10,10 @@ using PriviRex.DAL.Entities;
 using PriviRex.Models;
 using PriviRex.Requests;
 using PriviRex.Resources;
-using PriviRex.UICards.Kindergarten;
 using DTO;
 using PriviRex.Helpers;
 using DTO.Responses;
 using DelegateCommand = PriviRex.Basics.DelegateCommand;
-using DocumentType = PriviRex.DAL.Entities.DocumentType;
 
 namespace PriviRex.ViewModels.RequestHistory
 {

@@ -1,5 +1,4 @@
 using PriviRex.Basics;
-using PriviRex.Basics.Paginator;
 using PriviRex.Helpers;
 using DTO;
 using DTO.Constants;
