@@ -179,6 +179,21 @@ namespace PriviRex.Helpers
         }
         public string CurrentRegion { get; private set; } = "Peldetia";
 
+        /// <summary>
+        /// Base addresses of the kindergarten and the school API, without a trailing slash.
+        /// </summary>
+        public string KindergartenApiUrl
+        {
+            get => AppSettings.GetValueOrDefault(nameof(KindergartenApiUrl), "https://api.kindergarten.example", SettingsFileName);
+            set => AppSettings.AddOrUpdateValue(nameof(KindergartenApiUrl), value, SettingsFileName);
+        }
+
+        public string SchoolApiUrl
+        {
+            get => AppSettings.GetValueOrDefault(nameof(SchoolApiUrl), "https://api.school.example", SettingsFileName);
+            set => AppSettings.AddOrUpdateValue(nameof(SchoolApiUrl), value, SettingsFileName);
+        }
+
         public void LogOut()
         {
             ClearProfile();

@@ -107,8 +107,8 @@ namespace PriviRex.Helpers
             // The host is chosen on every call from IsKindergarten, so changing that setting
             // redirects all later requests. The url must begin with "/".
             var baseUrlWithPath = GlobalSettingsHelper.Instance.IsKindergarten
-                ? $"https://api.kindergarten.example{url}"
-                : $"https://api.school.example{url}";
+                ? $"{GlobalSettingsHelper.Instance.KindergartenApiUrl}{url}"
+                : $"{GlobalSettingsHelper.Instance.SchoolApiUrl}{url}";
 
             var request = new HttpRequestMessage(method, baseUrlWithPath);
             if (getContentDelegate != null) AddHttpContent(request, getContentDelegate());

@@ -5,7 +5,7 @@ using PriviRex.Renderers;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
-[assembly: ExportRenderer(typeof(Entry), typeof(CustomEntryRenderer))]
+[assembly: ExportRenderer(typeof(CustomEntry), typeof(CustomEntryRenderer))]
 namespace PriviRex.Droid.Renderers
 {
     public class CustomEntryRenderer : EntryRenderer

@@ -9,6 +9,7 @@ using System.Linq;
 using Xamarin.Forms.Platform.Android;
 using Xamarin.Forms.Platform.Android.AppCompat;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(CustomPicker), typeof(PriviRex.Droid.Renderers.CustomPickerRenderer))]
 
 namespace PriviRex.Droid.Renderers
 {

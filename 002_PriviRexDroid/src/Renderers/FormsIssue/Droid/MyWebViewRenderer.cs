@@ -3,6 +3,7 @@ using PriviRex.Renderers;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(MyWebView), typeof(PriviRex.Droid.Renderers.FormsIssue.Droid.MyWebViewRenderer))]
 namespace PriviRex.Droid.Renderers.FormsIssue.Droid
 {
     public class MyWebViewRenderer : WebViewRenderer
