@@ -561,13 +561,16 @@ namespace Xamarin.Forms.Platform.Android
         }
 
         /// <summary>
-        /// Creates the registered renderer of the element and of each element below it that has
-        /// none yet.
+        /// Marks the element and each element below it as shown, and creates the registered
+        /// renderer of each that has none yet.
         /// </summary>
         public static void Render(Element element)
         {
             if (element is VisualElement visual && !Renderers.TryGetValue(visual, out _))
             {
+                // As on Android, where each element shown has a native view: a page's pending
+                // alerts go out then.
+                visual.IsPlatformEnabled = true;
                 var type = Registrar.Registered.GetHandlerType(visual.GetType());
                 if (type != null && typeof(IVisualElementRenderer).IsAssignableFrom(type))
                 {

@@ -52,7 +52,8 @@ namespace PriviRex.Server
         {
             private readonly ServerData _data;
             private readonly object _sync = new object();
-            private readonly ConcurrentDictionary<string, KeyValuePair<string, DateTime>> _codes = new ConcurrentDictionary<string, KeyValuePair<string, DateTime>>();
+            private readonly ConcurrentDictionary<string, string> _codes = new ConcurrentDictionary<string, string>();
+            private readonly ConcurrentDictionary<string, DateTime> _sent = new ConcurrentDictionary<string, DateTime>();
             private readonly ConcurrentDictionary<string, string> _tokens = new ConcurrentDictionary<string, string>();
 
             public Api(ServerData data)
@@ -136,12 +137,13 @@ namespace PriviRex.Server
             private object SendSms(string phone)
             {
                 var now = DateTime.UtcNow;
-                if (_codes.TryGetValue(phone ?? "", out var sent) && now - sent.Value < TimeSpan.FromMinutes(2))
+                if (_sent.TryGetValue(phone ?? "", out var sent) && now - sent < TimeSpan.FromMinutes(2))
                 {
                     return new SmsCodeResponseDto { IsSuccess = false, ErrorText = SmsTooOften };
                 }
                 var code = RandomNumberGenerator.GetInt32(0, 1000000).ToString("D6");
-                _codes[phone ?? ""] = new KeyValuePair<string, DateTime>(code, now);
+                _sent[phone ?? ""] = now;
+                _codes[phone ?? ""] = code;
                 Console.WriteLine($"SMS to {phone}: {code}");
                 return new SmsCodeResponseDto { IsSuccess = true };
             }
@@ -151,7 +153,7 @@ namespace PriviRex.Server
             /// </summary>
             private bool Verify(string phone, string code)
             {
-                if (phone == null || !_codes.TryGetValue(phone, out var sent) || sent.Key != code)
+                if (phone == null || !_codes.TryGetValue(phone, out var sent) || sent != code)
                 {
                     return false;
                 }

@@ -125,7 +125,7 @@ namespace PriviRex.Tests
             {
                 if (DateTime.Now > until)
                 {
-                    throw new TimeoutException("Waited in vain for " + what + "; the screen showed:\n" + string.Join("\n", AndroidDevice.Lines.Skip(Math.Max(0, AndroidDevice.Lines.Count - 15))));
+                    throw new TimeoutException("Waited in vain for " + what + "; the screen showed:\n" + string.Join("\n", AndroidDevice.Lines.Skip(Math.Max(0, AndroidDevice.Lines.Count - 8))));
                 }
                 Thread.Sleep(20);
             }

@@ -96,6 +96,7 @@ namespace PriviRex.ViewModels
             {
                 CurrentLanguage = new ObservableObject<PickerOption>(Languages[1]);
             }
+            GlobalSettingsHelper.Instance.CurrentLanguage = CurrentLanguage.Value.Value;
         }
 
         public async Task GetRegionInfo()
