@@ -167,6 +167,19 @@ namespace PriviRex.Tests
         }
 
         /// <summary>
+        /// Taps the label with this text: its own tap gesture, else the nearest one above it.
+        /// </summary>
+        public static void TapText(Element root, string text)
+        {
+            Element element = Find<Label>(root, l => l.Text == text);
+            while (!(element is View view && view.GestureRecognizers.OfType<TapGestureRecognizer>().Any()))
+            {
+                element = element.Parent;
+            }
+            ((View)element).GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped((View)element);
+        }
+
+        /// <summary>
         /// Opens a picker through its renderer and chooses the item with this text.
         /// </summary>
         public static void Choose(Picker picker, string item)
