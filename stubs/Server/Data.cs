@@ -154,6 +154,7 @@ namespace PriviRex.Server
     {
         public int Value { get; set; }
         public string Name { get; set; }
+        public string NameKk { get; set; }
         public int[] Purposes { get; set; }
     }
 }

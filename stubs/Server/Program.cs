@@ -392,7 +392,7 @@ namespace PriviRex.Server
                         Xin = child.Iin,
                         Name = child.FullName,
                         BirthDate = child.BirthDate.ToString("dd.MM.yyyy"),
-                        Privilage = new LocalizedString<int> { Value = request.Privilage, Ru = privilege?.Name, Kk = privilege?.Name, En = privilege?.Name },
+                        Privilage = new LocalizedString<int> { Value = request.Privilage, Ru = privilege?.Name, Kk = privilege?.NameKk, En = privilege?.Name },
                         ActualQueueNumber = numbers[0],
                         PrivilageQueueNumber = numbers[1],
                         RequestId = request.Id
