@@ -444,6 +444,14 @@ namespace Xamarin.Forms.Platform.Android
         {
             if (e.PropertyName == nameof(Application.MainPage))
             {
+                // As Android's platform does, a new main page drops the modal pages.
+                var navigation = _application.MainPage.Navigation;
+                _application.ModalPopped -= ModalPopped;
+                while (navigation.ModalStack.Count > 0)
+                {
+                    navigation.PopModalAsync(false).Wait();
+                }
+                _application.ModalPopped += ModalPopped;
                 Appear(_application.MainPage);
             }
         }
