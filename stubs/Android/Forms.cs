@@ -385,7 +385,7 @@ namespace Xamarin.Forms.Platform.Android
         private static bool _popupsWatched;
 
         /// <summary>
-        /// Every page shown, in order.
+        /// Every page and popup shown, in order, once its renderers exist.
         /// </summary>
         public static IReadOnlyList<Page> PagesShown
         {
@@ -434,6 +434,10 @@ namespace Xamarin.Forms.Platform.Android
                 PopupNavigation.Instance.Pushed += (s, popup) =>
                 {
                     Render(popup);
+                    lock (Shown)
+                    {
+                        Shown.Add(popup);
+                    }
                     Write("Popup", popup);
                 };
             }

@@ -32,7 +32,7 @@ namespace PriviRex.Tests
         {
             var list = Phone.Find<ListView>(log);
             list.SelectedItem = list.ItemsSource.Cast<object>().Single(i => (i as ApplicationLogItem)?.Id == id || (i as SchoolHistory)?.Id == id);
-            Phone.WaitFor(() => Phone.Current?.Parent is RequestDetailPage, "the request details");
+            Phone.WaitFor(() => Phone.Current?.Parent is RequestDetailPage && Xamarin.Forms.Platform.Android.Screen.PagesShown.Contains(Phone.Current), "the request details");
             return (RequestDetailPage)Phone.Current.Parent;
         }
 

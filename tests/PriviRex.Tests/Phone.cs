@@ -133,7 +133,7 @@ namespace PriviRex.Tests
 
         public static T WaitForPage<T>() where T : Page
         {
-            WaitFor(() => Current is T, typeof(T).Name);
+            WaitFor(() => Current is T && Screen.PagesShown.Contains(Current), typeof(T).Name);
             return (T)Current;
         }
 

@@ -16,7 +16,7 @@ namespace PriviRex.Tests
         {
             MenuTests.MainPage(Phone.AigulIin, Phone.AigulPhone);
             Phone.Tap(Phone.Button(Phone.WaitForPage<MasterDetailPageDetail>(), "Поиск в очереди"));
-            Phone.WaitFor(() => Phone.Current is ByXin, "the search page");
+            Phone.WaitForPage<ByXin>();
             return (SearchInQueueTabbedPage)Phone.Current.Parent;
         }
 
@@ -52,7 +52,7 @@ namespace PriviRex.Tests
             Assert.Equal(new DateTime(2020, 12, 1), result.ChildBirthDate.Value);
             Assert.True(model.HasResult.Value);
 
-            entry.Text = "230601500007";
+            entry.Text = "190820600004";
             Phone.Tap(find);
             Phone.Answer("Ребёнок с таким ИИН в очереди не найден");
         }
