@@ -21,7 +21,8 @@ namespace PriviRex.Tests
             Folder = Path.Combine(Path.GetTempPath(), "privirex-tests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Folder);
             Environment.SetEnvironmentVariable("ANDROID_STORAGE", Folder);
-            GlobalSettingsHelper.Instance.DbPath = Path.Combine(Folder, "db");
+            // Where the main page puts the local DB: calvalia/database in the device storage.
+            GlobalSettingsHelper.Instance.DbPath = Path.Combine(Folder, "sdcard", "calvalia", "database");
         }
     }
 

@@ -8,13 +8,13 @@ namespace PriviRex.Droid.Services
     public class GoToPageIntent : Android.App.IntentService
     {
         /// <summary>
-        /// Opens the detail page for a fixed item id and ignores the intent. It runs on a worker
-        /// thread, not the UI thread.
+        /// Opens the detail page for a fixed item id as the main page's detail, since Android pushes
+        /// only inside a NavigationPage, and ignores the intent. It runs on a worker thread, not
+        /// the UI thread.
         /// </summary>
         protected override void OnHandleIntent(Android.Content.Intent intent)
         {
-            Xamarin.Forms.Application.Current.MainPage.Navigation
-                .PushAsync(new Views.ApplicationLogItemDetails(109212));
+            App.SetDetailedPage(new Views.ApplicationLogItemDetails(109212));
         }
     }
 }
