@@ -89,6 +89,29 @@ namespace PriviRex.Tests
         }
 
         [Fact]
+        public void DownloadThatCannotBeSavedSaysSo()
+        {
+            var details = Open(Log("Дошкольное образование"), 103);
+            var list = Phone.Find<ListView>(details.Children.OfType<AttachmentsPage>().Single());
+            list.NotifyRowTapped(0, 0, null);
+            var preview = Phone.WaitForPage<ShowFileModal>();
+            var documents = Path.Combine(AndroidDevice.Folder, "sdcard", "Documents");
+            Directory.CreateDirectory(documents);
+            Directory.Move(documents, documents + ".away");
+            File.WriteAllText(documents, "not a folder");
+            try
+            {
+                Phone.Tap(Phone.Button(preview, "Скачать"));
+                Phone.Answer("Не удалось сохранить документ");
+            }
+            finally
+            {
+                File.Delete(documents);
+                Directory.Move(documents + ".away", documents);
+            }
+        }
+
+        [Fact]
         public void SchoolLogFillsTheDictionariesAndTheApplicationCanBeWithdrawn()
         {
             var log = Log("Зачисление в 1 класс");
