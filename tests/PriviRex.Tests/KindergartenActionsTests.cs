@@ -119,6 +119,16 @@ namespace PriviRex.Tests
             Phone.Tap(Phone.Button(change, "Отправить"));
             Phone.Answer("Льгота изменена");
             Phone.WaitFor(() => Phone.Current is ApplicationLogItemDetails && model.ChildInfo.PrivilageType.Value == "Дети из многодетных семей", "the reloaded details");
+
+            // Without a privilege no photo is needed.
+            Phone.Tap(Phone.Button(page, "Изменить льготу"));
+            change = Phone.WaitForPage<ChangePrivilegePage>();
+            privileges = (ChangePrivilageViewModel)change.BindingContext;
+            Phone.WaitFor(() => privileges.Privilages.Count == 5 && !privileges.IsBusy, "the privileges");
+            Phone.Choose(Phone.Find<CustomPicker>(change), "Без льгот");
+            Phone.Tap(Phone.Button(change, "Отправить"));
+            Phone.Answer("Льгота изменена");
+            Phone.WaitFor(() => model.ChildInfo.PrivilageType.Value == "Без льгот", "the reloaded details");
         }
     }
 }
