@@ -161,15 +161,13 @@ namespace Android.App
     /// </summary>
     public abstract class IntentService : Service
     {
-        internal Task Worker { get; private set; }
-
         protected abstract void OnHandleIntent(Intent intent);
 
         internal override void Run(Intent intent)
         {
             OnCreate();
             OnStartCommand(intent, StartCommandFlags.None, 1);
-            Worker = Task.Run(() =>
+            Task.Run(() =>
             {
                 try
                 {
@@ -259,13 +257,8 @@ namespace Android.App
 
     public class NotificationManager : Java.Lang.Object
     {
-        private readonly HashSet<string> _channels = new HashSet<string>();
-
-        public IReadOnlyCollection<string> Channels => _channels;
-
         public void CreateNotificationChannel(NotificationChannel channel)
         {
-            _channels.Add(channel.Id);
         }
 
         /// <summary>

@@ -46,14 +46,12 @@ namespace PriviRex.Tests
         private static void Photo(ApplyPage form, string button, System.Collections.Generic.ICollection<Document> documents)
         {
             var count = documents.Count;
-            var photo = Path.Combine(TestDevice.Folder, "document.png");
-            File.WriteAllBytes(photo, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNkYPhfDwAChwGA60e6kgAAAABJRU5ErkJggg=="));
-            CrossMedia.Current.ChoosePhoto(photo);
+            Phone.ChoosePhoto("document.png");
             Phone.Tap(Phone.Button(form, button));
             Phone.WaitFor(() => documents.Count == count + 1, "the document");
         }
 
-        private static int Number(string message, string pattern)
+        private static int Number(string pattern)
         {
             AlertDialog dialog = null;
             Phone.WaitFor(() => (dialog = AndroidDevice.Dialogs.FirstOrDefault(d => d.Message?.StartsWith(pattern) == true)) != null, pattern);
@@ -100,7 +98,7 @@ namespace PriviRex.Tests
             Assert.Same(form, Phone.Current);
 
             Phone.Tap(Phone.Button(form, "Отправить"));
-            var queueNumber = Number("", "Заявление принято. Номер в очереди: ");
+            var queueNumber = Number("Заявление принято. Номер в очереди: ");
             Phone.WaitForPage<MasterDetailPageDetail>();
             var search = new RestClient().SendAsync<SimpleResponse<QueueNumberDto[]>>(API_URL.Search_Uri, HttpMethod.Post, () => new { ChildrenIin = "230601500007" }).Result;
             Assert.Equal(queueNumber, search.Data.Single().QueueNumber);
@@ -128,7 +126,7 @@ namespace PriviRex.Tests
             schools.NotifyRowTapped(0, 1, null);
             Assert.Equal(2, model.SelectedSchool.Value.SchoolId);
             Phone.Tap(Phone.Button(form, "Отправить"));
-            var id = Number("", "Заявление принято. Номер заявления: ");
+            var id = Number("Заявление принято. Номер заявления: ");
             Phone.WaitForPage<MasterDetailPageDetail>();
 
             Phone.Tap(Phone.Button(Phone.Current, "Журнал заявлений"));

@@ -106,11 +106,9 @@ namespace PriviRex.Tests
             Phone.Tap(Phone.Button(change, "Отправить"));
             Phone.Answer("Выберите льготу и приложите подтверждающий документ");
 
-            var photo = Path.Combine(TestDevice.Folder, "certificate.png");
-            File.WriteAllBytes(photo, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNkYPhfDwAChwGA60e6kgAAAABJRU5ErkJggg=="));
-            CrossMedia.Current.ChoosePhoto(photo);
+            Phone.ChoosePhoto("certificate.png");
             Phone.Tap(Phone.Button(change, "Выбрать документ"));
-            CrossMedia.Current.ChoosePhoto(photo);
+            Phone.ChoosePhoto("certificate.png");
             Phone.Tap(Phone.Button(change, "Выбрать документ"));
             Assert.Equal(2, privileges.Attachments.Value.Count);
             privileges.CancelDocumentCommand.Execute(privileges.Attachments.Value[0]);

@@ -108,6 +108,16 @@ namespace PriviRex.Tests
             }
         }
 
+        /// <summary>
+        /// The user chooses a photo in the stand-in gallery: a small PNG file in the device folder.
+        /// </summary>
+        public static void ChoosePhoto(string name)
+        {
+            var photo = Path.Combine(TestDevice.Folder, name);
+            File.WriteAllBytes(photo, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNkYPhfDwAChwGA60e6kgAAAABJRU5ErkJggg=="));
+            Plugin.Media.CrossMedia.Current.ChoosePhoto(photo);
+        }
+
         public static MainActivity Launch()
         {
             return AndroidDevice.Launch<MainActivity>();
