@@ -74,6 +74,34 @@ namespace PriviRex.Tests
         }
 
         [Fact]
+        public void SigningOutAndInAsAnotherPersonShowsTheirNameInTheMenu()
+        {
+            var main = MainPage(Phone.SergeyIin, Phone.SergeyPhone);
+            var menu = (MainPageViewModel)main.Master.BindingContext;
+            Phone.WaitFor(() => menu.FullName.Value == "Иванов Сергей Петрович", "the first person's name");
+            Phone.TapText(main.Master, "Выход");
+
+            var page = Phone.WaitForPage<SendSmsCodePage>();
+            var model = (AuthinticationViewModel)page.BindingContext;
+            Phone.WaitFor(() => model.AreaCollection.Count > 0 && !model.IsBusy, "the districts");
+            foreach (var digit in "7023334455")
+            {
+                Entry(page, "PhoneEntry").Text += digit;
+            }
+            Phone.Tap(Phone.Button(page, "Получить код по SMS"));
+            Phone.Answer("Код отправлен на ваш номер");
+            var second = Phone.WaitForPage<AuthinticationPage>();
+            Entry(second, "Xin").Text = "880714300003";
+            Entry(second, "SmsCode").Text = Phone.SmsCode("77023334455");
+            Phone.Tap(Phone.Button(second, "Войти"));
+            Phone.TapText(Phone.WaitForPage<SelectService>(), "Дошкольное образование");
+
+            Phone.WaitFor(() => Application.Current.MainPage is MainPage next && next != main, "the main page");
+            menu = (MainPageViewModel)((MainPage)Application.Current.MainPage).Master.BindingContext;
+            Phone.WaitFor(() => menu.FullName.Value == "Касымов Нурлан Болатович", "the second person's name");
+        }
+
+        [Fact]
         public void PersonalDataSavesContactsAndAsksForACodeWhenThePhoneChanges()
         {
             var main = MainPage(Phone.SergeyIin, Phone.SergeyPhone);

@@ -201,8 +201,8 @@ namespace PriviRex.Helpers
         }
 
         /// <summary>
-        /// Contacts, region id, kindergarten flag, UserInfo and DbPath are kept on logout. Only the
-        /// token and the identity fields are cleared.
+        /// Contacts, region id, kindergarten flag and DbPath are kept on logout. The token, the
+        /// identity fields and the cached UserInfo are cleared.
         /// </summary>
         private void ClearProfile()
         {
@@ -213,6 +213,7 @@ namespace PriviRex.Helpers
             ApplicantMiddleName = string.Empty;
             ApplicantBirthDate = string.Empty;
             ApplicantRegionName = string.Empty;
+            UserInfo = string.Empty;
         }
     }
 }
