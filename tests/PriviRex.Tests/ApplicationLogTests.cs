@@ -89,6 +89,18 @@ namespace PriviRex.Tests
         }
 
         [Fact]
+        public void DocumentsButtonOfTheDetailsShowsTheRequestsDocuments()
+        {
+            var details = Open(Log("Дошкольное образование"), 103);
+            Phone.Tap(Phone.Button(details.Children.OfType<ApplicationLogItemDetails>().Single(), "Документы"));
+            var attachments = Phone.WaitForPage<AttachmentsPage>();
+            var list = Phone.Find<ListView>(attachments);
+            list.NotifyRowTapped(0, list.ItemsSource.Cast<Attachment>().ToList().FindIndex(a => a.Title == "Регистрация ребенка в книге учета"), null);
+            var preview = Phone.WaitForPage<ShowFileModal>();
+            Assert.Contains("data:application/pdf;base64,JVBERi0", ((HtmlWebViewSource)Phone.Find<WebView>(preview).Source).Html);
+        }
+
+        [Fact]
         public void DownloadThatCannotBeSavedSaysSo()
         {
             var details = Open(Log("Дошкольное образование"), 103);
@@ -141,6 +153,8 @@ namespace PriviRex.Tests
             Phone.WaitFor(() => UserDialogs.Open.Any(d => d.Message == "Заявление отозвано"), "the withdrawal message");
             var applications = new RestClient().SendAsync<DTO.SimpleResponse<SchoolHistory[]>>(API_URL.School_History, System.Net.Http.HttpMethod.Get).Result.Data;
             Assert.Equal(3, applications.Single(a => a.Id == 201).Status);
+            Phone.WaitFor(() => model.RequestInfo.State.Value == "Отозвано", "the withdrawn status");
+            Assert.False(Phone.Find<Button>(page, b => b.Text == "Отозвать заявление").IsVisible);
         }
     }
 }

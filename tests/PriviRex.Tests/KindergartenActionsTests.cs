@@ -114,9 +114,13 @@ namespace PriviRex.Tests
             privileges.CancelDocumentCommand.Execute(privileges.Attachments.Value[0]);
             Assert.Equal("certificate.png", privileges.Attachments.Value.Single().Name);
 
+            var added = 0;
+            model.Actions.CollectionChanged += (sender, e) => added += e.NewItems?.Count ?? 0;
             Phone.Tap(Phone.Button(change, "Отправить"));
             Phone.Answer("Льгота изменена");
             Phone.WaitFor(() => Phone.Current is ApplicationLogItemDetails && model.ChildInfo.PrivilageType.Value == "Дети из многодетных семей", "the reloaded details");
+            Phone.WaitFor(() => added == 2, "the reloaded actions");
+            Assert.Equal(new[] { "Государственный детский сад", "Частный детский сад" }, model.Actions.Select(a => a.Name));
 
             // Without a privilege no photo is needed.
             Phone.Tap(Phone.Button(page, "Изменить льготу"));

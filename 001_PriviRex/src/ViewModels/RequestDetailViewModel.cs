@@ -93,13 +93,13 @@ namespace PriviRex.ViewModels
                             FormId = RequestId,
                             Reason = result.Value
                         };
-                        // The request is sent only after the user confirms. A successful send does
-                        // not change CanCancel or reload the data, so the cancel button stays
-                        // visible until the screen is reloaded.
+                        // The request is sent only after the user confirms. A successful send
+                        // reloads the data, so the status and the cancel button follow the server.
                         var response = await DependencyService.Get<IRestClient>().SendAsync<SimpleResponse>(API_URL.Cancel_Form_School, HttpMethod.Post, () => cancelRequest, _defaultHeaders);
                         if (response.IsSuccess)
                         {
                             UserDialogs.Instance.Alert(Resource.AlreadyRecall);
+                            LoadDataForSchool(RequestId);
                         }
                         else
                         {
@@ -356,9 +356,10 @@ namespace PriviRex.ViewModels
                 if (result.IsSuccess)
                 {
                     // The actions section is shown only when at least one transition is returned.
-                    // Items are appended, so calling this twice adds duplicates.
+                    // The loaded items replace the previous ones, so a reload adds no duplicates.
                     if (result.Data.Length > 0)
                         HasAllowedKindergartens.Value = true;
+                    Actions.Clear();
                     foreach (var item in result.Data)
                     {
                         Actions.Add(new ActionViewModel

@@ -100,7 +100,9 @@ namespace PriviRex.Views
 
         private void Attachments_Clicked(object sender, EventArgs e)
         {
-            Navigation.PushModalAsync(new AttachmentsPage(_requestDetailViewModel.Attachments));
+            var attachmentsPage = new AttachmentsPage(_requestDetailViewModel.Attachments);
+            attachmentsPage.viewModel.RequestId = requestId;
+            Navigation.PushModalAsync(attachmentsPage);
         }
     }
 }
