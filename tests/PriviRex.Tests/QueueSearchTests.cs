@@ -87,6 +87,8 @@ namespace PriviRex.Tests
             Phone.Find<CustomDatePicker>(page).Date = new DateTime(2021, 3, 16);
             Phone.Tap(find);
             Phone.Answer("Ребёнок с такими данными в очереди не найден");
+            Assert.Empty(model.Results);
+            Assert.False(model.HasResult.Value);
         }
     }
 }

@@ -29,8 +29,7 @@ namespace PriviRex.ViewModels.SearchInQueue
             : base(navigation, notifier)
         {
             Results = new ObservableCollection<QueueNumberViewModel>();
-            // Set to true on the first non-empty result and never reset to false afterwards, even
-            // when a later search finds nothing.
+            // Set to true by a result with rows and back to false by a search that finds nothing.
             HasResult = new ObservableObject<bool>(false);
         }
 
@@ -53,10 +52,11 @@ namespace PriviRex.ViewModels.SearchInQueue
                 var response = await iRestClient.SendAsync<SimpleResponse<QueueNumberDto[]>>(API_URL.Search_Uri, HttpMethod.Post, () => request, headers);
                 if (response.IsSuccess)
                 {
-                    // An empty success keeps the previous Results and HasResult, and only shows an
-                    // alert.
+                    // An empty success clears Results and HasResult, and shows an alert.
                     if (response.Data.Length == 0)
                     {
+                        Results.Clear();
+                        HasResult.Value = false;
                         // A non-null ChildrenIin marks the request as a Xin search, which picks
                         // the matching not-found message.
                         if (request.ChildrenIin != null)
@@ -70,7 +70,7 @@ namespace PriviRex.ViewModels.SearchInQueue
                     }
                     else
                     {
-                        // Results is cleared only when the new response has at least one row.
+                        // The previous rows are replaced by the new ones.
                         Results.Clear();
                         if (response.Data.Any())
                         {
