@@ -121,6 +121,8 @@ namespace PriviRex.Tests
             string Save(params byte[] bytes)
             {
                 var before = Directory.GetFiles(documents);
+                // The file is named by the millisecond: each save gets one of its own.
+                System.Threading.Thread.Sleep(2);
                 Assert.True(download.SaveImage(bytes).Result);
                 var file = Directory.GetFiles(documents).Except(before).Single();
                 Assert.Equal(bytes, File.ReadAllBytes(file));
