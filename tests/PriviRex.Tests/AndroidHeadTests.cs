@@ -2,8 +2,10 @@ using System.Linq;
 using Android.App;
 using Android.Graphics.Drawables;
 using Android.Text;
+using PriviRex.Droid.Renderers.FormsIssue.Droid;
 using PriviRex.Renderers;
 using PriviRex.Views;
+using PriviRex.Views.Dialogs;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Xunit;
@@ -48,6 +50,21 @@ namespace PriviRex.Tests
             Assert.Equal(1, picker.SelectedIndex);
             Assert.Equal(1, raised);
             Assert.DoesNotContain(dialog, AndroidDevice.Dialogs);
+        }
+
+        [Fact]
+        public void DocumentPreviewIsAZoomableWebView()
+        {
+            var details = ApplicationLogTests.Open(ApplicationLogTests.Log("Дошкольное образование"), 103);
+            Phone.Find<ListView>(details.Children.OfType<AttachmentsPage>().Single()).NotifyRowTapped(0, 0, null);
+            var webView = Phone.Find<MyWebView>(Phone.WaitForPage<ShowFileModal>());
+            var control = Assert.IsType<MyWebViewRenderer>(Screen.RendererOf(webView)).Control;
+            Assert.Equal(webView.ZoomInLevel, control.Settings.TextZoom);
+
+            // Android lays the shown view out, and the renderer hears of each change.
+            webView.Layout(new Rectangle(0, 0, 360, 640));
+            Assert.True(control.Settings.BuiltInZoomControls);
+            Assert.True(control.Settings.DisplayZoomControls);
         }
 
         [Fact]
