@@ -1,11 +1,13 @@
 // Stand-in for Android and AndroidX (a host these machines lack): only the members that the Droid
-// code and MainActivity use. Dialogs stay open until the user's part answers them; toasts,
-// broadcasts and notifications are written to standard output and kept in AndroidDevice's lists;
-// storage folders are real folders under one device folder ($ANDROID_STORAGE, else the temp dir).
+// code and MainActivity use. What Android runs on its main thread runs one piece at a time here.
+// Dialogs stay open until the user's part answers them; toasts, broadcasts and notifications are
+// written to standard output and kept in AndroidDevice's lists; storage folders are real folders
+// under one device folder ($ANDROID_STORAGE, else the temp dir).
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using Android.Content;
 using Android.Content.Res;
@@ -58,7 +60,7 @@ namespace Android.App
         {
             var activity = new TActivity();
             Application.Context = activity;
-            activity.Create(null);
+            MainThread.Run(() => activity.Create(null));
             return activity;
         }
 
@@ -275,6 +277,55 @@ namespace Android.App
     }
 
     /// <summary>
+    /// Android's main thread on the stand-in: what Android runs there (the launch, taps, dialog
+    /// clicks, actions posted to it, and the rest of the awaits begun there) runs on the calling
+    /// or a pool thread, but one piece at a time.
+    /// </summary>
+    internal sealed class MainThread : SynchronizationContext
+    {
+        private static readonly object Lock = new object();
+        private readonly SynchronizationContext _outer;
+
+        private MainThread(SynchronizationContext outer)
+        {
+            _outer = outer;
+        }
+
+        public static bool IsCurrent => Monitor.IsEntered(Lock);
+
+        public static void Run(Action action)
+        {
+            var current = Current;
+            (current as MainThread ?? new MainThread(current)).Send(_ => action(), null);
+        }
+
+        public override void Send(SendOrPostCallback d, object state)
+        {
+            var previous = Current;
+            SetSynchronizationContext(this);
+            try
+            {
+                lock (Lock)
+                {
+                    d(state);
+                }
+            }
+            finally
+            {
+                SetSynchronizationContext(previous);
+            }
+        }
+
+        /// <summary>
+        /// Queued through the context that the work began in, so that what it throws reaches it.
+        /// </summary>
+        public override void Post(SendOrPostCallback d, object state)
+        {
+            (_outer ?? new SynchronizationContext()).Post(_ => Send(d, state), null);
+        }
+    }
+
+    /// <summary>
     /// A dialog that stays open until the user's part clicks a button or an item.
     /// </summary>
     public class AlertDialog : Java.Lang.Object, IDisposable
@@ -337,8 +388,11 @@ namespace Android.App
         /// </summary>
         public void ClickItem(int which)
         {
-            _itemClicked?.Invoke(this, new DialogClickEventArgs(which));
-            Dismiss();
+            MainThread.Run(() =>
+            {
+                _itemClicked?.Invoke(this, new DialogClickEventArgs(which));
+                Dismiss();
+            });
         }
 
         /// <summary>
@@ -347,8 +401,11 @@ namespace Android.App
         public void Click(string buttonText)
         {
             var button = _buttons.First(b => b.Value.Key == buttonText);
-            button.Value.Value?.Invoke(this, new DialogClickEventArgs((int)button.Key));
-            Dismiss();
+            MainThread.Run(() =>
+            {
+                button.Value.Value?.Invoke(this, new DialogClickEventArgs((int)button.Key));
+                Dismiss();
+            });
         }
 
         public void Dismiss()
@@ -747,7 +804,7 @@ namespace Android.Views
         /// </summary>
         public bool PerformClick()
         {
-            Click?.Invoke(this, EventArgs.Empty);
+            App.MainThread.Run(() => Click?.Invoke(this, EventArgs.Empty));
             return Click != null;
         }
     }

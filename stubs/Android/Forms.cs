@@ -110,18 +110,18 @@ namespace Xamarin.Forms
 
         private class AndroidPlatformServices : IPlatformServices
         {
-            public bool IsInvokeRequired => false;
+            public bool IsInvokeRequired => !MainThread.IsCurrent;
 
             public OSAppTheme RequestedTheme => OSAppTheme.Light;
 
             public string RuntimePlatform => Device.Android;
 
             /// <summary>
-            /// The calling thread stands for the main thread.
+            /// The calling thread stands for the main thread, one at a time.
             /// </summary>
             public void BeginInvokeOnMainThread(Action action)
             {
-                action();
+                MainThread.Run(action);
             }
 
             public Ticker CreateTicker()

@@ -55,7 +55,7 @@ namespace PriviRex.Tests
             var main = MainPage(Phone.AigulIin, Phone.AigulPhone);
             var menu = (MainPageViewModel)main.Master.BindingContext;
             Phone.WaitFor(() => menu.FullName.Value == "Ахметова Айгуль Серикқызы", "the full name");
-            Assert.Equal(Phone.AigulPhone, menu.Phone.Value);
+            Phone.WaitFor(() => menu.Phone.Value == Phone.AigulPhone, "the phone");
             Phone.WaitFor(() => GlobalSettingsHelper.Instance.ApplicantBirthDate == "12.05.1990", "the stored profile");
             Assert.Equal("Серикқызы", GlobalSettingsHelper.Instance.ApplicantMiddleName);
 
@@ -79,6 +79,8 @@ namespace PriviRex.Tests
             var main = MainPage(Phone.SergeyIin, Phone.SergeyPhone);
             var menu = (MainPageViewModel)main.Master.BindingContext;
             Phone.WaitFor(() => menu.FullName.Value == "Иванов Сергей Петрович", "the first person's name");
+            // The main page has loaded: the profile that the service menu stores is the first person's.
+            Phone.WaitFor(() => GlobalSettingsHelper.Instance.ApplicantBirthDate == "03.11.1985", "the first person's stored profile");
             Phone.TapText(main.Master, "Выход");
 
             var page = Phone.WaitForPage<SendSmsCodePage>();

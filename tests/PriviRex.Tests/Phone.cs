@@ -73,6 +73,7 @@ namespace PriviRex.Tests
             settings.CurrentLanguage = 0;
             settings.IsKindergarten = kindergarten;
             settings.UserInfo = string.Empty;
+            settings.ApplicantBirthDate = string.Empty;
             settings.ApplicantRegionId = 1;
             settings.ApplicantXin = iin ?? string.Empty;
             settings.Phone = phone ?? string.Empty;
@@ -126,18 +127,31 @@ namespace PriviRex.Tests
         public static Page Current => Screen.CurrentPage;
 
         /// <summary>
-        /// Waits until the condition holds, for 10 s at the most.
+        /// Waits until the condition holds, for 10 s at the most. A list that the app is filling
+        /// while the condition reads it is not there yet.
         /// </summary>
         public static void WaitFor(Func<bool> condition, string what = "the screen")
         {
             var until = DateTime.Now.AddSeconds(10);
-            while (!condition())
+            while (!Holds(condition))
             {
                 if (DateTime.Now > until)
                 {
                     throw new TimeoutException("Waited in vain for " + what + "; the screen showed:\n" + string.Join("\n", AndroidDevice.Lines.Skip(Math.Max(0, AndroidDevice.Lines.Count - 8))));
                 }
                 Thread.Sleep(20);
+            }
+        }
+
+        private static bool Holds(Func<bool> condition)
+        {
+            try
+            {
+                return condition();
+            }
+            catch (InvalidOperationException)
+            {
+                return false;
             }
         }
 
@@ -168,10 +182,11 @@ namespace PriviRex.Tests
         public static Button Button(Element root, string text) => Find<Button>(root, b => b.Text == text && b.IsVisible);
 
         /// <summary>
-        /// Taps a button through its renderer's native view, as the screen does.
+        /// Taps a button through its renderer's native view, as the screen does, once it is enabled.
         /// </summary>
         public static void Tap(Button button)
         {
+            WaitFor(() => button.IsEnabled, "the button " + button.Text + " to be enabled");
             var renderer = (ButtonRenderer)Screen.RendererOf(button);
             renderer.Control.PerformClick();
         }
