@@ -85,7 +85,7 @@ namespace PriviRex.Tests
 
             var noSuggestions = new CustomEntry { EnableAutofill = false };
             ((ContentPage)Phone.Current).Content = noSuggestions;
-            Assert.Equal(InputTypes.TextFlagNoSuggestions, ((EntryRenderer)Screen.RendererOf(noSuggestions)).Control.InputType);
+            Assert.Equal(InputTypes.ClassText | InputTypes.TextFlagNoSuggestions, ((EntryRenderer)Screen.RendererOf(noSuggestions)).Control.InputType);
         }
     }
 }

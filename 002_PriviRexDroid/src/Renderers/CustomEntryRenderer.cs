@@ -41,7 +41,7 @@ namespace PriviRex.Droid.Renderers
                     Element.BackgroundColor = customEntry.DisabledBackgroundColor;
                 }
                 if (!customEntry.EnableAutofill)
-                    Control.InputType = Android.Text.InputTypes.TextFlagNoSuggestions;
+                    Control.InputType |= Android.Text.InputTypes.TextFlagNoSuggestions;
                 Android.Graphics.Drawables.GradientDrawable gdDefault = new Android.Graphics.Drawables.GradientDrawable();
                 // The border thickness is passed as raw pixels, not converted from dp, while the
                 // corner radius is converted.

@@ -52,8 +52,9 @@ namespace PriviRex.Droid.Renderers
                 // control's own values.
                 Control.SetPadding((int)DpToPixels(Context, Convert.ToSingle(12)), Control.PaddingTop, (int)DpToPixels(Context, Convert.ToSingle(12)), Control.PaddingBottom);
 
-                // The handler is removed in Dispose, so each renderer attaches it once per element
-                // change.
+                // Removed first, so a renderer that gets a new element keeps one handler; it is
+                // removed again in Dispose.
+                Control.Click -= ControlClick;
                 Control.Click += ControlClick;
             }
         }

@@ -75,11 +75,10 @@ namespace PriviRex.Droid.Services
 
             var intent = new Intent(Application.Context, typeof(MainActivity));
             intent.PutExtras(new Bundle());
-            intent.Extras.PutString("HELO", "HELO");
+            intent.PutExtra("HELO", "HELO");
             global::Android.Graphics.Drawables.Drawable icon = Application.Context.GetDrawable(Resource.Drawable.notification_icon);
-            // The bitmap is decoded from system resources using the app's own resource id, so the
-            // large icon may come out null or be a different image.
-            Bitmap bmp = BitmapFactory.DecodeResource(Android.Content.Res.Resources.System, Resource.Drawable.notification_icon);
+            // The bitmap is decoded from the app's own resources, where its resource id lives.
+            Bitmap bmp = BitmapFactory.DecodeResource(Application.Context.Resources, Resource.Drawable.notification_icon);
             // The raw flag value is PendingIntentFlags.UpdateCurrent, so the extras of an existing
             // pending intent are replaced.
             var pendingIntent = PendingIntent.GetActivity(Application.Context, 1, intent, (PendingIntentFlags)134217728);
@@ -143,9 +142,9 @@ namespace PriviRex.Droid.Services
 
             var intent = new Intent(Application.Context, typeof(MainActivity));
             intent.PutExtras(new Bundle());
-            intent.Extras.PutString("HELO", "HELO");
+            intent.PutExtra("HELO", "HELO");
             global::Android.Graphics.Drawables.Drawable icon = Application.Context.GetDrawable(Resource.Drawable.notification_icon);
-            Bitmap bmp = BitmapFactory.DecodeResource(Android.Content.Res.Resources.System, Resource.Drawable.notification_icon);
+            Bitmap bmp = BitmapFactory.DecodeResource(Application.Context.Resources, Resource.Drawable.notification_icon);
             var pendingIntent = PendingIntent.GetActivity(Application.Context, 1, intent, (PendingIntentFlags)134217728);
             var notificationManager = (NotificationManager)Application.Context.GetSystemService(Application.NotificationService);
 

@@ -37,9 +37,9 @@ namespace PriviRex.Droid.Renderers.FormsIssue.Droid
             {
                 this.Control.Settings.BuiltInZoomControls = true;
                 this.Control.Settings.DisplayZoomControls = true;
+                var webView = this.Element as MyWebView;
+                this.Control.Settings.TextZoom = webView.ZoomInLevel;
             }
-            var webView = this.Element as MyWebView;
-            this.Control.Settings.TextZoom = webView.ZoomInLevel;
             base.OnElementPropertyChanged(sender, e);
         }
     }
