@@ -131,7 +131,7 @@ namespace PriviRex.Tests
             Assert.Equal(new[] { 201, 200 }, items.Select(i => i.Id).Where(id => id <= 201));
             Phone.WaitFor(() => new Repository<HistoryStates>().Count() == 3 && new Repository<DocumentOutput>().Count() == 1
                 && new Repository<DocumentInput>().Any(d => d.Code == 7) && new Repository<Languages>().Count() == 2
-                && new Repository<States>().Count() == 3, "the school dictionaries");
+                && new Repository<States>().Count() == 3 && new Repository<Statuses>().Any(s => s.NameRu == "Подано"), "the school dictionaries");
 
             var details = Open(log, 201);
             var page = details.Children.OfType<ApplicationLogItemDetails>().Single();

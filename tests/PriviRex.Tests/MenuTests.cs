@@ -124,6 +124,12 @@ namespace PriviRex.Tests
             Phone.Answer("Данные сохранены");
             Assert.Equal("sergey@mail.kz", Contacts(Phone.SergeyIin).Email);
 
+            // A partly typed additional phone is saved as typed.
+            Entry(page, "PhoneEntry2").Text = "+7 (702";
+            Phone.Tap(Phone.Button(page, "Сохранить изменения"));
+            Phone.Answer("Данные сохранены");
+            Assert.Equal("7702", Contacts(Phone.SergeyIin).AddittionalPhone);
+
             Entry(page, "PhoneEntry").Text = "+7 (";
             foreach (var digit in "7771234455")
             {
@@ -144,6 +150,16 @@ namespace PriviRex.Tests
             Phone.Answer("Данные сохранены");
             Assert.Equal("77771234455", Contacts(Phone.SergeyIin).Phone);
             Assert.Equal("77771234455", GlobalSettingsHelper.Instance.Phone);
+        }
+
+        [Fact]
+        public void AMainPageWhoseProfileCannotLoadSaysSo()
+        {
+            Phone.Reset(Phone.AigulIin, Phone.AigulPhone);
+            GlobalSettingsHelper.Instance.AuthToken = "expired";
+            Phone.Launch();
+            Phone.TapText(Phone.WaitForPage<SelectService>(), "Дошкольное образование");
+            Phone.Answer("Не удалось получить данные");
         }
 
         private static User Contacts(string iin)

@@ -20,9 +20,9 @@ namespace PriviRex.Tests
             return (SearchInQueueTabbedPage)Phone.Current.Parent;
         }
 
-        private static QueueNumberViewModel Result(SearchInQueueViewModelBase model)
+        private static QueueNumberViewModel Result(SearchInQueueViewModelBase model, string child)
         {
-            Phone.WaitFor(() => model.Results.Any() && !model.IsBusy, "the results");
+            Phone.WaitFor(() => model.Results.Any(r => r.ChildrenFullName.Value == child) && !model.IsBusy, child);
             return model.Results.Single();
         }
 
@@ -45,8 +45,7 @@ namespace PriviRex.Tests
 
             entry.Text = "201201600006";
             Phone.Tap(find);
-            var result = Result(model);
-            Assert.Equal("Иванова Мария Сергеевна", result.ChildrenFullName.Value);
+            var result = Result(model, "Иванова Мария Сергеевна");
             Assert.Equal(2, result.QueueNumber.Value);
             Assert.Equal(1, result.PrivilageQueueNumber.Value);
             Assert.Equal(new DateTime(2020, 12, 1), result.ChildBirthDate.Value);
@@ -74,13 +73,19 @@ namespace PriviRex.Tests
             entries[1].Text = "";
             Assert.Contains(page.Descendants().OfType<Label>(), l => l.Text == "Введите имя");
 
+            // A child with no middle name: that field is left as it is.
+            entries[0].Text = "Касымова";
+            entries[1].Text = "Айша";
+            Phone.Find<CustomDatePicker>(page).Date = new DateTime(2023, 4, 15);
+            Phone.Tap(find);
+            Assert.Equal(0, Result(model, "Касымова Айша").PrivilageQueueNumber.Value);
+
             entries[0].Text = "Ахметов";
             entries[1].Text = "Тимур";
             entries[2].Text = "Даниярович";
             Phone.Find<CustomDatePicker>(page).Date = new DateTime(2021, 3, 15);
             Phone.Tap(find);
-            var result = Result(model);
-            Assert.Equal("Ахметов Тимур Даниярович", result.ChildrenFullName.Value);
+            var result = Result(model, "Ахметов Тимур Даниярович");
             Assert.Equal(1, result.QueueNumber.Value);
             Assert.Equal(0, result.PrivilageQueueNumber.Value);
 

@@ -92,6 +92,7 @@ namespace PriviRex.Tests
             var rule = new MinLengthRule<string>(6);
             Assert.False(rule.Check("12345"));
             Assert.True(rule.Check("123456"));
+            Assert.False(rule.Check(null));
             Assert.Equal("Минимальное количество символов - 6", rule.ValidationMessage);
         }
 

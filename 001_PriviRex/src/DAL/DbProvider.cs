@@ -64,7 +64,7 @@ namespace PriviRex.DAL
             realm.Error += (sender, args) =>
             {
                 var e = args.Exception;
-                
+                Console.WriteLine("ERROR " + e.Message);
             };
             return realm;
         }

@@ -75,10 +75,14 @@ namespace PriviRex.Helpers
             if (collection == null)
                 throw new ArgumentNullException("collection");
 
+            CheckReentrancy();
+
             // Items that are not in the collection are skipped without error.
             foreach (var i in collection)
                 Items.Remove(i);
 
+            OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs("Count"));
+            OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs("Item[]"));
             OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
         }
         /// <summary>

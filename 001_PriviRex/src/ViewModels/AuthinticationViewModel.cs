@@ -231,8 +231,8 @@ namespace PriviRex.ViewModels
         private async Task Authinticate()
         {
             // Phone, ID, district and code are checked in that order, and the first failure stops
-            // the rest. SelectedArea is only created in InitCollection, so this needs the district
-            // list to have loaded.
+            // the rest. SelectedArea is only created in InitCollection, so without the district
+            // list the check fails.
             if (!ModelIsValid()) return;
             IsBusy = true;
             var httpClient = DependencyService.Resolve<IRestClient>();
@@ -312,7 +312,7 @@ namespace PriviRex.ViewModels
             return
                 Phone.Validate()
                 && Xin.Validate()
-                && SelectedArea.Validate()
+                && SelectedArea?.Validate() == true
                 && SmsCode.Validate();
         }
     }

@@ -80,8 +80,8 @@ namespace PriviRex.ViewModels
                 });
                 if (result != null)
                 {
-                    // The picked stream stays open inside ImageModel. It is only read when the
-                    // request is sent.
+                    // The picked stream stays open inside ImageModel until the photo is removed or
+                    // the request is sent. It is only read when the request is sent.
                     var image = new ImageModel(result.Path, result.GetStream());
                     Attachments.Value.Add(image);
                 }
@@ -128,6 +128,8 @@ namespace PriviRex.ViewModels
                     // Subscribers are notified before this page is popped, so the screen
                     // underneath can refresh.
                     MessagingCenter.Send<App>((App)Application.Current, "OnPrivelegeChanged");
+                    foreach (var image in Attachments.Value)
+                        image.Stream.Dispose();
                     await _navigation.PopAsync();
                 }
             });
@@ -135,6 +137,7 @@ namespace PriviRex.ViewModels
         private void CancelDocument(ImageModel image)
         {
             Attachments.Value.Remove(image);
+            image.Stream.Dispose();
         }
         private Files[] ConvertAttachmentToFile()
         {
@@ -248,8 +251,8 @@ namespace PriviRex.ViewModels
                 {
                     Alert(Resource.Attention, Resource.NotAwailableYet);
                     // If the categories cannot be loaded, the user is shown a notice and the
-                    // screen is closed with a modal pop.
-                    await _navigation.PopModalAsync();
+                    // screen, pushed on the navigation stack, is popped.
+                    await _navigation.PopAsync();
                 }
             });
         }

@@ -1,3 +1,4 @@
+using System;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Acr.UserDialogs;
@@ -34,10 +35,6 @@ namespace PriviRex.ViewModels
 
         public PersonalDataViewModel(INavigation navigation, INotifier notifier) : base(navigation, notifier)
         {
-            // Started without await before the fields below exist; it relies on the request
-            // completing after they are assigned, since SetData writes to them.
-            GetData();
-
             Phone = new ValidatableObject<string>();
             Phone.Validations.Add(new IsNotNullOrEmptyRule<string>());
 
@@ -49,6 +46,9 @@ namespace PriviRex.ViewModels
 
             Email2 = new ValidatableObject<string>();
             Email2.Validations.Add(new EmailValidationRule<string>());
+
+            // Started without await once the fields exist, since SetData writes to them.
+            GetData();
         }
         /// <summary>
         /// On failure the page is closed through FatalError; IsBusy is reset there, not here.
@@ -203,8 +203,8 @@ namespace PriviRex.ViewModels
             User user = new User
             {
                 IIN = GlobalSettingsHelper.Instance.ApplicantXin,
-                Phone = !string.IsNullOrEmpty(Phone.Value) ? UnmaskPhone(Phone.Value).Substring(0, 11) : "",
-                AddittionalPhone = !string.IsNullOrEmpty(Phone2.Value) ? UnmaskPhone(Phone2.Value).Substring(0, 11) : "",
+                Phone = !string.IsNullOrEmpty(Phone.Value) ? UnmaskPhone(Phone.Value).Substring(0, Math.Min(11, UnmaskPhone(Phone.Value).Length)) : "",
+                AddittionalPhone = !string.IsNullOrEmpty(Phone2.Value) ? UnmaskPhone(Phone2.Value).Substring(0, Math.Min(11, UnmaskPhone(Phone2.Value).Length)) : "",
                 Email = !string.IsNullOrEmpty(Email.Value) ? Email.Value : "",
                 AddittionalEmail = !string.IsNullOrEmpty(Email2.Value) ? Email2.Value : ""
             };

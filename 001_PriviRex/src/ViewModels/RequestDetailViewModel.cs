@@ -35,8 +35,8 @@ namespace PriviRex.ViewModels
         public ObservableObject<bool> CanCancel { get; set; }
 
         /// <summary>
-        /// Filled only by GetClassTypes. If that call fails it stays null, and the class type
-        /// lookup in LoadDataForSchool then throws.
+        /// Filled only by GetClassTypes. If that call fails it stays null, and LoadDataForSchool
+        /// shows "-" for the class type.
         /// </summary>
         private List<SchoolTypeDictionary> _classTypeDictionaries { get; set; }
 
@@ -248,9 +248,9 @@ namespace PriviRex.ViewModels
 
                     RequestInfo.AddittionalEmail.Value = response.Data.Request.AddittionalEmail;
                     RequestInfo.AddittionalPhone.Value = response.Data.Request.AddittionalPhone;
-                    // If the class type id has no match, or the dictionary entry has no name, the
-                    // field shows "-".
-                    RequestInfo.ClassType.Value = GlobalSettingsHelper.Instance.CurrentCulture != "ru-Ru" ? _classTypeDictionaries.FirstOrDefault(x => x.Id == response.Data.Request.ClassTypeId)?.NameKz ?? "-" : _classTypeDictionaries.FirstOrDefault(x => x.Id == response.Data.Request.ClassTypeId)?.NameRu ?? "-";
+                    // If the class types did not load, the class type id has no match, or the
+                    // dictionary entry has no name, the field shows "-".
+                    RequestInfo.ClassType.Value = GlobalSettingsHelper.Instance.CurrentCulture != "ru-Ru" ? _classTypeDictionaries?.FirstOrDefault(x => x.Id == response.Data.Request.ClassTypeId)?.NameKz ?? "-" : _classTypeDictionaries?.FirstOrDefault(x => x.Id == response.Data.Request.ClassTypeId)?.NameRu ?? "-";
                     RequestInfo.RequestNumber.Value = response.Data.Request.RequestNumber;
 
                     // The school request can be withdrawn only while its status is 1 or 4.
@@ -286,9 +286,9 @@ namespace PriviRex.ViewModels
                         Title = docsOutput.Where(x => x.Code == u.Type).Select(lan => isRu ? lan.NameRu : lan.NameKz).FirstOrDefault(),
                         Id = u.Id
                     }));
-                    // Assigns a new collection instead of refilling the existing one. Bindings
-                    // made earlier to the old Attachments instance will not see these items.
-                    Attachments = new ObservableRangeCollection<Attachment>(lst);
+                    // Refills the existing collection, so the documents tab bound to it shows them.
+                    Attachments.Clear();
+                    lst.ForEach(Attachments.Add);
                 }
             }
         }

@@ -126,11 +126,11 @@ namespace PriviRex.ViewModels
                 // The request is posted to the shared search endpoint, with the body supplied
                 // lazily by the delegate.
                 var response = await iRestClient.SendAsync<SimpleResponse<QueueNumberDto[]>>(API_URL.Search_Uri, HttpMethod.Post, () => request, headers);
+                // The previous results are cleared whatever the answer, and a failed response
+                // says so.
+                Results.Clear();
                 if (response.IsSuccess)
                 {
-                    // Results are replaced only on success; a failed response leaves the previous
-                    // list on screen and shows nothing.
-                    Results.Clear();
                     foreach (var item in response.Data)
                     {
                         // The nested initializers set Value on the objects the
@@ -156,6 +156,10 @@ namespace PriviRex.ViewModels
                             }
                         });
                     }
+                }
+                else
+                {
+                    Alert(Resources.Resource.Error, Resources.Resource.ServiceNotAvailable);
                 }
             });
         }

@@ -48,8 +48,9 @@ namespace PriviRex.Views
             _restClient = DependencyService.Resolve<IRestClient>();
             regionId = GlobalSettingsHelper.Instance.ApplicantRegionId;
             // Every "OnPrivelegeChanged" message sent from the App instance reloads this request's
-            // details. The subscription has no Unsubscribe anywhere on this page.
-            MessagingCenter.Subscribe<App>((App)Application.Current, "OnPrivelegeChanged", sender => { OnPrivelegeChanged(); }, null);
+            // details. The page itself is the subscriber, which the messaging center holds weakly,
+            // so a closed page is not kept for it.
+            MessagingCenter.Subscribe<App>(this, "OnPrivelegeChanged", sender => { OnPrivelegeChanged(); }, null);
         }
 
         public async Task OnPrivelegeChanged()

@@ -69,6 +69,11 @@ namespace PriviRex.Views
            {
                var response = await DependencyService.Get<IRestClient>()
                 .SendAsync<SimpleResponse<LocalizationDictionary[]>>(API_URL.Dictionary_Application_Languages, HttpMethod.Get);
+               // A failed request keeps the stored languages.
+               if (!response.IsSuccess || response.Data == null)
+               {
+                   return;
+               }
 
                var result = response.Data
                 .SelectMany(u => u.Translations)
@@ -117,10 +122,15 @@ namespace PriviRex.Views
 
                         saveApplicantInfo(response.Data);
                     }
+                    else
+                    {
+                        new DisplayAlertNotifier(this).Alert(PriviRex.Resources.Resource.Error, PriviRex.Resources.Resource.DataRetrieveError);
+                    }
                 }
-                catch (Exception)
+                catch (Exception exp)
                 {
-
+                    Console.WriteLine("ERROR " + exp.Message);
+                    new DisplayAlertNotifier(this).Alert(PriviRex.Resources.Resource.Error, PriviRex.Resources.Resource.DataRetrieveError);
                 }
             });
         }

@@ -29,7 +29,7 @@ namespace PriviRex.Views
             _viewModel = new MainPageViewModel(page.Detail.Navigation, new DisplayAlertNotifier(this), page);
             BindingContext = _viewModel;
             // Loaded off the constructor, so the name and phone stay empty until the request
-            // returns.
+            // returns; a failed load is reported.
             Task.Run(async () =>
             {
                 var user = await AuthinticationService.Instance.GetUserInfo();
@@ -44,7 +44,11 @@ namespace PriviRex.Views
                     GetStatuses();
                     GetStates();
                 }
-            });
+            }).ContinueWith(t =>
+            {
+                Console.WriteLine("ERROR " + t.Exception.GetBaseException().Message);
+                new DisplayAlertNotifier(this).Alert(PriviRex.Resources.Resource.Error, PriviRex.Resources.Resource.ServiceNotAvailable);
+            }, TaskContinuationOptions.OnlyOnFaulted);
 
             // The key is "SideMenu" plus the current region, so a region value of Brilezo looks up
             // "SideMenuBrilezo"; a region without a matching template in the merged dictionaries
@@ -95,7 +99,7 @@ namespace PriviRex.Views
             {
                 var result = await DependencyService.Get<IRestClient>()
                     .SendAsync<SimpleResponse<LocalizationDictionary[]>>(
-                        API_URL.Dictionary_Application_States,
+                        API_URL.Dictionary_Application_Statuses,
                         method: HttpMethod.Get);
 
                 if (result.Data != null && result.IsSuccess)

@@ -31,11 +31,9 @@ namespace PriviRex.Validation.Rules
 
         public bool Check(T value)
         {
-            // A null or non-string value makes s null, and reading Length then throws instead of
-            // failing the rule.
+            // A null or non-string value makes s null, and fails the rule.
             var s = value as string;
-            var len = s.Length;
-            if (len < _length)
+            if (s == null || s.Length < _length)
             {
                 return false;
             }

@@ -7,10 +7,10 @@ namespace PriviRex.Validation.Rules
     class PhoneNumberRule<T> : IValidationRule<string>
     {
         /// <summary>
-        /// Anchored only at the start. Example: "+7 (701) 123-4567" matches, and so does the same
-        /// text followed by extra characters.
+        /// Anchored at both ends. Example: "+7 (701) 123-4567" matches, and the same text followed
+        /// by extra characters does not.
         /// </summary>
-        readonly Regex _format = new Regex(@"^(\+\d)\ \(\d{3}\)\ \d{3}\-\d{4}");
+        readonly Regex _format = new Regex(@"^(\+\d)\ \(\d{3}\)\ \d{3}\-\d{4}$");
 
         public string ValidationMessage
         {

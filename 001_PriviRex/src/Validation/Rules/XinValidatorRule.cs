@@ -173,8 +173,8 @@ namespace PriviRex.Validation.Rules
         }
         
         /// <summary>
-        /// Same checks as IsValid, but without messages, without the minimum-age check, and with
-        /// the maximum-age check using the first of the birth month. A null value throws.
+        /// Same checks as IsValid, but without messages and without the minimum-age check. A null
+        /// value throws.
         /// </summary>
         public bool IsXin(string xin)
         {
@@ -225,6 +225,8 @@ namespace PriviRex.Validation.Rules
                 {
                     return false;
                 }
+
+                bdt = bdt.AddDays(day - 1);
 
                 if (_maxAge != null)
                 {

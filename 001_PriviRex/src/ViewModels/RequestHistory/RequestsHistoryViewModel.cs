@@ -54,8 +54,8 @@ namespace PriviRex.ViewModels.RequestHistory
 
         private void GetKindergartenApplications()
         {
-            // Fire-and-forget. Results reach the bound collections from a worker thread, and any
-            // exception outside the try is lost.
+            // Fire-and-forget. Results are handed to the main thread for the bound collections,
+            // and any exception outside the try is lost.
             _ = Task.Run(async () =>
             {
                 IsBusy = true;
@@ -73,11 +73,15 @@ namespace PriviRex.ViewModels.RequestHistory
 
                     if (r.IsSuccess)
                     {
-                        KindergartenApplications.Clear();
                         // Deleted entries are hidden and the newest id comes first. The collection
                         // is cleared only on success, so a failed call leaves the previous list
                         // shown.
-                        KindergartenApplications.AddRange(r.Data.Where(u=>!u.IsDeleted).OrderByDescending(x => x.Id));
+                        var applications = r.Data.Where(u=>!u.IsDeleted).OrderByDescending(x => x.Id).ToList();
+                        Device.BeginInvokeOnMainThread(() =>
+                        {
+                            KindergartenApplications.Clear();
+                            KindergartenApplications.AddRange(applications);
+                        });
                     }
                     else
                     {
@@ -116,8 +120,11 @@ namespace PriviRex.ViewModels.RequestHistory
                     // A successful response with null data is treated the same as a failure.
                     if (r.IsSuccess && r.Data != null)
                     {
-                        SchoolApplications.Clear();
-                        SchoolApplications.AddRange(r.Data.OrderByDescending(x => x.Id));
+                        Device.BeginInvokeOnMainThread(() =>
+                        {
+                            SchoolApplications.Clear();
+                            SchoolApplications.AddRange(r.Data.OrderByDescending(x => x.Id));
+                        });
                     }
                     else
                     {
@@ -144,7 +151,7 @@ namespace PriviRex.ViewModels.RequestHistory
                     // Translations are grouped by id, and each group's texts are taken in arrival
                     // order. The indexes below assume each group holds at least three texts, in
                     // the order Russian, Kazakh, English. A group with fewer throws, and the
-                    // exception is lost because this lambda has no try.
+                    // failure is reported when the task ends.
                     var inputDocuments = result.Data
                         .SelectMany(u => u.Translations)
                         .GroupBy(u => u.Id)
@@ -168,7 +175,11 @@ namespace PriviRex.ViewModels.RequestHistory
 
                     repository.Commit();
                 }
-            });
+            }).ContinueWith(t =>
+            {
+                Console.WriteLine("ERROR " + t.Exception.GetBaseException().Message);
+                Alert(Resource.Error, Resource.ServiceNotAvailable);
+            }, TaskContinuationOptions.OnlyOnFaulted);
         }
         private void GetDocumentOutput()
         {
@@ -203,7 +214,11 @@ namespace PriviRex.ViewModels.RequestHistory
 
                     repository.Commit();
                 }
-            });
+            }).ContinueWith(t =>
+            {
+                Console.WriteLine("ERROR " + t.Exception.GetBaseException().Message);
+                Alert(Resource.Error, Resource.ServiceNotAvailable);
+            }, TaskContinuationOptions.OnlyOnFaulted);
         }
         private void GetHistoryStates()
         {
@@ -235,7 +250,11 @@ namespace PriviRex.ViewModels.RequestHistory
 
                     repository.Commit();
                 }
-            });
+            }).ContinueWith(t =>
+            {
+                Console.WriteLine("ERROR " + t.Exception.GetBaseException().Message);
+                Alert(Resource.Error, Resource.ServiceNotAvailable);
+            }, TaskContinuationOptions.OnlyOnFaulted);
         }
     }
 }

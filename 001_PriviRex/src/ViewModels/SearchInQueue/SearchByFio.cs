@@ -58,10 +58,9 @@ namespace PriviRex.ViewModels.SearchInQueue
 
         private async Task Search()
         {
-            // MiddleName has no validation rule, yet this null check makes it required: a search
-            // with no middle name stops here with the empty-fields alert. A value typed and then
+            // The middle name is optional, as a child may have none. A value typed and then
             // cleared may no longer be null, so this is not the same as a blank check.
-            if (FirstName.Value == null || LastName.Value == null || MiddleName.Value == null)
+            if (FirstName.Value == null || LastName.Value == null)
             {
                 Alert(Resource.Error, Resource.SearchErrorEmptyFields);
                 return;
