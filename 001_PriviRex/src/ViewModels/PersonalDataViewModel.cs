@@ -1,4 +1,4 @@
-using System;
+using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Acr.UserDialogs;
@@ -203,8 +203,8 @@ namespace PriviRex.ViewModels
             User user = new User
             {
                 IIN = GlobalSettingsHelper.Instance.ApplicantXin,
-                Phone = !string.IsNullOrEmpty(Phone.Value) ? UnmaskPhone(Phone.Value).Substring(0, Math.Min(11, UnmaskPhone(Phone.Value).Length)) : "",
-                AddittionalPhone = !string.IsNullOrEmpty(Phone2.Value) ? UnmaskPhone(Phone2.Value).Substring(0, Math.Min(11, UnmaskPhone(Phone2.Value).Length)) : "",
+                Phone = !string.IsNullOrEmpty(Phone.Value) ? new string(UnmaskPhone(Phone.Value).Take(11).ToArray()) : "",
+                AddittionalPhone = !string.IsNullOrEmpty(Phone2.Value) ? new string(UnmaskPhone(Phone2.Value).Take(11).ToArray()) : "",
                 Email = !string.IsNullOrEmpty(Email.Value) ? Email.Value : "",
                 AddittionalEmail = !string.IsNullOrEmpty(Email2.Value) ? Email2.Value : ""
             };

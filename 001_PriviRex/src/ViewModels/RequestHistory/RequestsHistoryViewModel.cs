@@ -140,6 +140,14 @@ namespace PriviRex.ViewModels.RequestHistory
                 IsBusy = false;
             });
         }
+        /// <summary>
+        /// Reports a dictionary load whose task failed.
+        /// </summary>
+        private void ReportFailure(Task task)
+        {
+            Console.WriteLine("ERROR " + task.Exception.GetBaseException().Message);
+            Alert(Resource.Error, Resource.ServiceNotAvailable);
+        }
         private void GetDocumentInput()
         {
             _ = Task.Run(async () =>
@@ -175,11 +183,7 @@ namespace PriviRex.ViewModels.RequestHistory
 
                     repository.Commit();
                 }
-            }).ContinueWith(t =>
-            {
-                Console.WriteLine("ERROR " + t.Exception.GetBaseException().Message);
-                Alert(Resource.Error, Resource.ServiceNotAvailable);
-            }, TaskContinuationOptions.OnlyOnFaulted);
+            }).ContinueWith(ReportFailure, TaskContinuationOptions.OnlyOnFaulted);
         }
         private void GetDocumentOutput()
         {
@@ -214,11 +218,7 @@ namespace PriviRex.ViewModels.RequestHistory
 
                     repository.Commit();
                 }
-            }).ContinueWith(t =>
-            {
-                Console.WriteLine("ERROR " + t.Exception.GetBaseException().Message);
-                Alert(Resource.Error, Resource.ServiceNotAvailable);
-            }, TaskContinuationOptions.OnlyOnFaulted);
+            }).ContinueWith(ReportFailure, TaskContinuationOptions.OnlyOnFaulted);
         }
         private void GetHistoryStates()
         {
@@ -250,11 +250,7 @@ namespace PriviRex.ViewModels.RequestHistory
 
                     repository.Commit();
                 }
-            }).ContinueWith(t =>
-            {
-                Console.WriteLine("ERROR " + t.Exception.GetBaseException().Message);
-                Alert(Resource.Error, Resource.ServiceNotAvailable);
-            }, TaskContinuationOptions.OnlyOnFaulted);
+            }).ContinueWith(ReportFailure, TaskContinuationOptions.OnlyOnFaulted);
         }
     }
 }
