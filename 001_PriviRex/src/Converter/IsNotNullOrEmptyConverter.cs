@@ -23,13 +23,13 @@ namespace PriviRex.Converter
 
             // Only the exact empty string counts as empty; a whitespace-only string still gives
             // true.
-            if (value is string && (string)value == string.Empty)
+            if (value is string text && text == string.Empty)
             {
                 return false;
             }
 
             // Only IList is checked, so an empty sequence that is not an IList still gives true.
-            if (value is IList && (value as IList).Count == 0)
+            if (value is IList list && list.Count == 0)
             {
                 return false;
             }

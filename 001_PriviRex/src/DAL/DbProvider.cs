@@ -24,12 +24,10 @@ namespace PriviRex.DAL
                     return;
                 }
 
-                RealmConfiguration conf = null;
-
                 // The database file "calvalia" lives under the stored DbPath.
                 var dbPath = Path.Combine(GlobalSettingsHelper.Instance.DbPath, "calvalia");
 
-                conf = new RealmConfiguration(dbPath)
+                Configuration = new RealmConfiguration(dbPath)
                 {
                     ObjectClasses = new Type[]
                     {
@@ -44,8 +42,6 @@ namespace PriviRex.DAL
                     SchemaVersion = 4
                     // ShouldDeleteIfMigrationNeeded -- for scheme change before implementing migration procedure.
                 };
-                Configuration = conf;
-
                 Initialized = true;
             }
         }

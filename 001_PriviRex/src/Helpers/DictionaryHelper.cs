@@ -12,7 +12,7 @@ namespace PriviRex.Helpers
     public class DictionaryHelper
     {
 
-        private async Task GetStatuses()
+        private async Task GetStates()
         {
             await Task.Run(async () =>
             {

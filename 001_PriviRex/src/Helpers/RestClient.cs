@@ -84,8 +84,7 @@ namespace PriviRex.Helpers
                 IsSuccess = false,
                 ErrorText = message
             };
-            var t = JsonConvert.DeserializeObject<T>(JsonConvert.SerializeObject(wrappedMessage));
-            return t;
+            return JsonConvert.DeserializeObject<T>(JsonConvert.SerializeObject(wrappedMessage));
         }
 
         public async Task<T> SendAsync<T>(string url, HttpMethod method)

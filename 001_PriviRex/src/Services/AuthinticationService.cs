@@ -36,7 +36,7 @@ namespace PriviRex.Services
         {
         }
         
-        public void SetAAuthInfo(string jwtToken)
+        public void SetAuthInfo(string jwtToken)
         {
             GlobalSettingsHelper.Instance.AuthToken = jwtToken;
         }

@@ -147,7 +147,7 @@ namespace PriviRex.ViewModels
             {
                 files[i] = new Files()
                 {
-                    Content = Convert.ToBase64String(ReadToEnd(Attachments.Value[i].Stream)).ToString(),
+                    Content = Convert.ToBase64String(ReadToEnd(Attachments.Value[i].Stream)),
                     Name = Attachments.Value[i].Name,
                     MimeType = "image"
                 };
@@ -225,14 +225,14 @@ namespace PriviRex.ViewModels
                 bool isRu = GlobalSettingsHelper.Instance.CurrentCulture == "ru-Ru";
                 // The keys are 0 to 4, 6 and 7. A value returned by the server that is not among
                 // these keys makes the indexer below throw KeyNotFoundException.
-                Dictionary<int, LocalizedString> dicitonary = new Dictionary<int, LocalizedString>();
-                dicitonary.Add(0, new LocalizedString { En = "", Ru = "Без льгот", Kk = "Жеңілдіксіз" });
-                dicitonary.Add(1, new LocalizedString { En = "", Ru = "Льготник", Kk = "Жеңілдік берілген адам" });
-                dicitonary.Add(2, new LocalizedString { En = "", Ru = "Дети из многодетных семей", Kk = "Көпбалалы отбасы" });
-                dicitonary.Add(3, new LocalizedString { En = "", Ru = "Дети, законные представители которых являются инвалидами", Kk = "Мүгедектер" });
-                dicitonary.Add(4, new LocalizedString { En = "", Ru = "Дети военнослужащих или сотрудников специальных государственных органов", Kk = "Әскери қызметкерлердің және арнайы мемлекеттік органдардың қызметкерлерінің балалары" });
-                dicitonary.Add(6, new LocalizedString { En = "", Ru = "Дети, оставшиеся без попечения родителей и дети-сироты", Kk = "Жетім балалар" });
-                dicitonary.Add(7, new LocalizedString { En = "", Ru = "Дети с особыми образовательными потребностями", Kk = "Ерекше білім қажеттіліктері бар балалар" });
+                Dictionary<int, LocalizedString> dictionary = new Dictionary<int, LocalizedString>();
+                dictionary.Add(0, new LocalizedString { En = "", Ru = "Без льгот", Kk = "Жеңілдіксіз" });
+                dictionary.Add(1, new LocalizedString { En = "", Ru = "Льготник", Kk = "Жеңілдік берілген адам" });
+                dictionary.Add(2, new LocalizedString { En = "", Ru = "Дети из многодетных семей", Kk = "Көпбалалы отбасы" });
+                dictionary.Add(3, new LocalizedString { En = "", Ru = "Дети, законные представители которых являются инвалидами", Kk = "Мүгедектер" });
+                dictionary.Add(4, new LocalizedString { En = "", Ru = "Дети военнослужащих или сотрудников специальных государственных органов", Kk = "Әскери қызметкерлердің және арнайы мемлекеттік органдардың қызметкерлерінің балалары" });
+                dictionary.Add(6, new LocalizedString { En = "", Ru = "Дети, оставшиеся без попечения родителей и дети-сироты", Kk = "Жетім балалар" });
+                dictionary.Add(7, new LocalizedString { En = "", Ru = "Дети с особыми образовательными потребностями", Kk = "Ерекше білім қажеттіліктері бар балалар" });
                 var restClient = DependencyService.Resolve<IRestClient>();
                 var url = string.Format(API_URL.AwaliablePrivilages_Uri, PrivilagePurpose.Changing);
                 var result = await restClient.SendAsync<SimpleResponse<DTO.Responses.PrivilageDto[]>>(url, HttpMethod.Get, _defaultHeaders); 
@@ -243,7 +243,7 @@ namespace PriviRex.ViewModels
                         Privilages.Add(new BasicPickerModel
                         {
                             Value = item.Value,
-                            Name = isRu ? dicitonary[item.Value].Ru : dicitonary[item.Value].Kk
+                            Name = isRu ? dictionary[item.Value].Ru : dictionary[item.Value].Kk
                         });
                     }
                 }

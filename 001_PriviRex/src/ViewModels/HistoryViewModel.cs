@@ -27,18 +27,18 @@ namespace PriviRex.ViewModels
                 // from the local store.
                 Repository<HistoryStates> rep = new Repository<HistoryStates>();
 
-                var stateses = rep.Get().ToArray();
+                var historyStates = rep.Get().ToArray();
 
                 // long.Parse throws if a State is not numeric; a code with no matching stored
                 // state leaves StepName null.
-                var colbackHistory = history.Select(x => new RequestHistoryModel
+                var localizedHistory = history.Select(x => new RequestHistoryModel
                 {
-                    StepName = stateses.Where(u => u.Code == long.Parse(x.State)).Select(u => isRu ? u.NameRu : u.NameKz).FirstOrDefault(),
+                    StepName = historyStates.Where(u => u.Code == long.Parse(x.State)).Select(u => isRu ? u.NameRu : u.NameKz).FirstOrDefault(),
                     DateTime = x.DateTime,
                     State = x.State
                 }).ToList();
 
-                States = new ObservableRangeCollection<RequestHistoryModel>(colbackHistory);
+                States = new ObservableRangeCollection<RequestHistoryModel>(localizedHistory);
                 return;
             }
 

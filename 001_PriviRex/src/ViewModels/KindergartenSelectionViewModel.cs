@@ -30,7 +30,7 @@ namespace PriviRex.ViewModels
         private Dictionary<string, string> _defaultHeaders = new Dictionary<string, string>
         {
             { "Authorization", $"Bearer {GlobalSettingsHelper.Instance.AuthToken}" },
-            {"Region",GlobalSettingsHelper.Instance.ApplicantRegionId. ToString()}
+            {"Region",GlobalSettingsHelper.Instance.ApplicantRegionId.ToString()}
         };
         /// <summary>
         /// The title starts with the generic "select" text because an empty guid matches no type.
@@ -59,8 +59,8 @@ namespace PriviRex.ViewModels
             try
             {
                 // An unknown guid gives -1, which is still sent as the free-place type.
-                int gouda = GuidDefiner.Define(guid);
-                var request = new KindergartenRequest { RequestId = RequestId, FreePlaceType = gouda };
+                int freePlaceType = GuidDefiner.Define(guid);
+                var request = new KindergartenRequest { RequestId = RequestId, FreePlaceType = freePlaceType };
                 var response = await DependencyService.Resolve<IRestClient>().SendAsync<SimpleResponse<KindergartenSelectionDto>>(API_URL.ByType_Uri, HttpMethod.Post, () => request, _defaultHeaders);
                 // On an unsuccessful response nothing is shown; only thrown exceptions reach the
                 // alert.

@@ -26,7 +26,7 @@ namespace PriviRex.ViewModels
         public ObservableObject<string> Phone { get; set; }
         public MainPageViewModel(INavigation navigation, INotifier notifier, MasterDetailPage page) : base(navigation, notifier)
         {
-            FullName = new ObservableObject<string>("-"); ;
+            FullName = new ObservableObject<string>("-");
             Phone = new ObservableObject<string>("-");
             _page = page;
         }

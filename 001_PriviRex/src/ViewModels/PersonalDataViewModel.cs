@@ -119,9 +119,8 @@ namespace PriviRex.ViewModels
                 string phone = UnmaskPhone(Phone.Value);
                 var url = string.Format(API_URL.SendSms_Uri, phone);
 
-                SimpleResponse<string> response;
                 // The response data is the message that the dialog shows outside production.
-                response = await client.SendAsync<SimpleResponse<string>>(url, System.Net.Http.HttpMethod.Post);
+                var response = await client.SendAsync<SimpleResponse<string>>(url, System.Net.Http.HttpMethod.Post);
                 if (!response.IsSuccess)
                 {
                     await FatalError(Resources.Resource.DataSaveError);

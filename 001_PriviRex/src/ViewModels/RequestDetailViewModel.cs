@@ -214,14 +214,14 @@ namespace PriviRex.ViewModels
         /// </summary>
         public void LoadDataForSchool(long requestId)
         {
-            var regionRepository = new Repository<Languages>(null);
-            var regionStateRepository = new Repository<States>(regionRepository);
-            var documentRepository = new Repository<DocumentInput>(regionRepository);
-            var documentRepositoryOutput = new Repository<DocumentOutput>(regionRepository);
-            var languages = regionRepository.Get().ToArray();
+            var languageRepository = new Repository<Languages>(null);
+            var stateRepository = new Repository<States>(languageRepository);
+            var documentRepository = new Repository<DocumentInput>(languageRepository);
+            var documentRepositoryOutput = new Repository<DocumentOutput>(languageRepository);
+            var languages = languageRepository.Get().ToArray();
             var docs = documentRepository.Get().ToArray();
             var docsOutput = documentRepositoryOutput.Get().ToArray();
-            var states = regionStateRepository.Get().ToArray();
+            var states = stateRepository.Get().ToArray();
             // Only the exact "ru-Ru" culture gives Russian names. Any other culture falls back to
             // Kazakh.
             bool isRu = GlobalSettingsHelper.Instance.CurrentCulture == "ru-Ru";
@@ -272,23 +272,23 @@ namespace PriviRex.ViewModels
                     // Input (uploaded) and output (issued) documents are merged into one list.
                     // IsOutput records which side each item came from, and titles are looked up in
                     // the matching dictionary.
-                    var lst = response.Data.Documents.AttachmentDocuments.Select(u => new Attachment
+                    var attachments = response.Data.Documents.AttachmentDocuments.Select(u => new Attachment
                     {
                         IsOutput = false,
                         Type = u.Type,
-                        Title = docs.Where(x => x.Code == u.Type).Select(lan => isRu ? lan.NameRu : lan.NameKz).FirstOrDefault(),
+                        Title = docs.Where(x => x.Code == u.Type).Select(doc => isRu ? doc.NameRu : doc.NameKz).FirstOrDefault(),
                         Id = u.Id
                     }).ToList();
-                    lst.AddRange(response.Data.Documents.OutputDocuments.Select(u => new Attachment
+                    attachments.AddRange(response.Data.Documents.OutputDocuments.Select(u => new Attachment
                     {
                         IsOutput = true,
                         Type = u.Type,
-                        Title = docsOutput.Where(x => x.Code == u.Type).Select(lan => isRu ? lan.NameRu : lan.NameKz).FirstOrDefault(),
+                        Title = docsOutput.Where(x => x.Code == u.Type).Select(doc => isRu ? doc.NameRu : doc.NameKz).FirstOrDefault(),
                         Id = u.Id
                     }));
                     // Refills the existing collection, so the documents tab bound to it shows them.
                     Attachments.Clear();
-                    lst.ForEach(Attachments.Add);
+                    attachments.ForEach(Attachments.Add);
                 }
             }
         }

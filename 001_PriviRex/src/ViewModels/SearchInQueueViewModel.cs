@@ -94,7 +94,7 @@ namespace PriviRex.ViewModels
 
             await BusyExecute(async () =>
             {
-                var iRestClient = DependencyService.Resolve<IRestClient>();
+                var restClient = DependencyService.Resolve<IRestClient>();
                 var headers = new Dictionary<string, string>
                 {
                     { "Authorization", $"Bearer {GlobalSettingsHelper.Instance.AuthToken}" }
@@ -125,7 +125,7 @@ namespace PriviRex.ViewModels
 
                 // The request is posted to the shared search endpoint, with the body supplied
                 // lazily by the delegate.
-                var response = await iRestClient.SendAsync<SimpleResponse<QueueNumberDto[]>>(API_URL.Search_Uri, HttpMethod.Post, () => request, headers);
+                var response = await restClient.SendAsync<SimpleResponse<QueueNumberDto[]>>(API_URL.Search_Uri, HttpMethod.Post, () => request, headers);
                 // The previous results are cleared whatever the answer, and a failed response
                 // says so.
                 Results.Clear();

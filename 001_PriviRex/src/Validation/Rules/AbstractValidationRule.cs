@@ -6,18 +6,18 @@ namespace PriviRex.Validation.Rules
     /// <summary>
     /// Abstract validation rule.
     /// </summary>
-    public class AbstractValidationRule<T2> : IValidationRule<T2>
+    public class AbstractValidationRule<T> : IValidationRule<T>
     {
         /// <summary>
         /// Wraps a delegate as a rule. The message is fixed at construction, and the delegate
         /// decides validity on its own.
         /// </summary>
-        private readonly Func<T2, bool> _validationFunc;
+        private readonly Func<T, bool> _validationFunc;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="AbstractValidationRule`1"/> class.
         /// </summary>
-        public AbstractValidationRule(Func<T2, bool> validationFunc, string validationErrorMessage)
+        public AbstractValidationRule(Func<T, bool> validationFunc, string validationErrorMessage)
         {
             _validationFunc = validationFunc;
             ValidationMessage = validationErrorMessage;
@@ -33,7 +33,7 @@ namespace PriviRex.Validation.Rules
         /// Check the specified value.
         /// </summary>
         /// <param name="value">Value.</param>
-        public bool Check(T2 value)
+        public bool Check(T value)
         {
             return _validationFunc(value);
         }

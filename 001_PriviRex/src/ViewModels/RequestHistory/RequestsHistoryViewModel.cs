@@ -195,7 +195,7 @@ namespace PriviRex.ViewModels.RequestHistory
                 {
                     // Same grouping and Russian/Kazakh/English index assumption as for input
                     // documents.
-                    var inputDocuments = result.Data
+                    var outputDocuments = result.Data
                         .SelectMany(u => u.Translations)
                         .GroupBy(u => u.Id)
                         .Select(u => new
@@ -207,7 +207,7 @@ namespace PriviRex.ViewModels.RequestHistory
 
                     var repository = new Repository<DocumentOutput>();
                     repository.DeleteRange(repository.Get());
-                    repository.Insert(inputDocuments.Select(u => new DAL.Entities.DocumentOutput
+                    repository.Insert(outputDocuments.Select(u => new DAL.Entities.DocumentOutput
                     {
                         Code = u.Key,
                         NameKz = u.Texts[1],
@@ -229,7 +229,7 @@ namespace PriviRex.ViewModels.RequestHistory
                 if (result.Data != null && result.IsSuccess)
                 {
                     // Same grouping and index assumption as above, applied to history states.
-                    var inputDocuments = result.Data
+                    var historyStates = result.Data
                         .SelectMany(u => u.Translations)
                         .GroupBy(u => u.Id)
                         .Select(u => new
@@ -240,7 +240,7 @@ namespace PriviRex.ViewModels.RequestHistory
                     
                     var repository = new Repository<HistoryStates>();
                     repository.DeleteRange(repository.Get());
-                    repository.Insert(inputDocuments.Select(u => new DAL.Entities.HistoryStates
+                    repository.Insert(historyStates.Select(u => new DAL.Entities.HistoryStates
                     {
                         Code = u.Key,
                         NameKz = u.Texts[1],

@@ -42,14 +42,14 @@ namespace PriviRex.ViewModels.SearchInQueue
             }
             await BusyExecute(async () =>
             {
-                var iRestClient = DependencyService.Resolve<IRestClient>();
+                var restClient = DependencyService.Resolve<IRestClient>();
                 var headers = new Dictionary<string, string>
                 {
                     { "Authorization", $"Bearer {GlobalSettingsHelper.Instance.AuthToken}" }
                 };
                 headers.Add("Region", GlobalSettingsHelper.Instance.ApplicantRegionId.ToString());
 
-                var response = await iRestClient.SendAsync<SimpleResponse<QueueNumberDto[]>>(API_URL.Search_Uri, HttpMethod.Post, () => request, headers);
+                var response = await restClient.SendAsync<SimpleResponse<QueueNumberDto[]>>(API_URL.Search_Uri, HttpMethod.Post, () => request, headers);
                 if (response.IsSuccess)
                 {
                     // An empty success clears Results and HasResult, and shows an alert.
