@@ -47,13 +47,13 @@ namespace PriviRex.Views
             {
                 lastTappedSchool.View.BackgroundColor = Color.Transparent;
             }
-            var lbl = (ViewCell)sender;
+            var cell = (ViewCell)sender;
             // A cell without a view is neither highlighted nor remembered, so the previous
             // highlight is still cleared.
-            if (lbl.View != null)
+            if (cell.View != null)
             {
-                lbl.View.BackgroundColor = Color.LightGray;
-                lastTappedSchool = lbl;
+                cell.View.BackgroundColor = Color.LightGray;
+                lastTappedSchool = cell;
             }
         }
 
@@ -93,7 +93,7 @@ namespace PriviRex.Views
             var label = new Label
             {
                 TextColor = GetPrimaryColor(),
-                Text = (string)((IMarkupExtension)new TranslateExtension { Text = translationKey }).ProvideValue(null)
+                Text = (string)new TranslateExtension { Text = translationKey }.ProvideValue(null)
             };
             if (fontSize.HasValue)
                 label.FontSize = fontSize.Value;

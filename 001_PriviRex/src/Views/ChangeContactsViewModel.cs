@@ -93,13 +93,13 @@ namespace PriviRex.Views
                 if (ValidateFields())
                 {
                     // The REST client is looked up again on every save.
-                    var Rest = DependencyService.Get<IRestClient>();
-                    ChangeContactsRequest changectr = new ChangeContactsRequest();
-                    changectr.AdditionalEmail = AdditionalEmail.Value;
-                    changectr.AdditionaPhone = AdditionalPhone.Value;
-                    changectr.Email = Email.Value;
-                    changectr.Phone = Phone.Value;
-                    var cont = await Rest.SendAsync<SimpleResponse<bool>>("", HttpMethod.Post);
+                    var restClient = DependencyService.Get<IRestClient>();
+                    ChangeContactsRequest request = new ChangeContactsRequest();
+                    request.AdditionalEmail = AdditionalEmail.Value;
+                    request.AdditionaPhone = AdditionalPhone.Value;
+                    request.Email = Email.Value;
+                    request.Phone = Phone.Value;
+                    var response = await restClient.SendAsync<SimpleResponse<bool>>("", HttpMethod.Post);
                 }
             }));
         #endregion

@@ -25,8 +25,8 @@ namespace PriviRex.Views
         {
             InitializeComponent();
             
-            var displatAlertInstance = new DisplayAlertNotifier(this);
-            _viewModel = new ChangePrivilageViewModel(Navigation, displatAlertInstance);
+            var notifier = new DisplayAlertNotifier(this);
+            _viewModel = new ChangePrivilageViewModel(Navigation, notifier);
 
             
             _viewModel.RequestId = requestId;

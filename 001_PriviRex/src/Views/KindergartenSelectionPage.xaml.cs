@@ -37,9 +37,8 @@ namespace PriviRex.Views
         async void Kindergartens_OnItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
             // Ignores deselection (null) and any item that is not a kindergarten view model.
-            if (e.SelectedItem is KindergartenViewModel)
+            if (e.SelectedItem is KindergartenViewModel item)
             {
-                var item = e.SelectedItem as KindergartenViewModel;
                 // Nothing is submitted unless the parent answers yes.
                 if (await DisplayAlert(Resource.Confirmation, Resource.Areusure + "(" + item.Title + ", " + Resource.EducationLanguage + " - " + item.LanguageName + ")", Resource.yes, Resource.no))
                     await _KindergartenSelectionViewModel.Execute(item.Id, Guid);

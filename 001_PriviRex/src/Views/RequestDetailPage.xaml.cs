@@ -17,15 +17,15 @@ namespace PriviRex.Views
 
             // Built first because the states and attachments tabs take their data from this page's
             // view model.
-            var info = new ApplicationLogItemDetails(requestId);
-            var item2 = new StatesListPage(info._requestDetailViewModel.RequestInfo.States.Value.States);
-            var item3 = new AttachmentsPage(info._requestDetailViewModel.Attachments);
-            item3.viewModel.RequestId = requestId;
+            var detailsPage = new ApplicationLogItemDetails(requestId);
+            var statesPage = new StatesListPage(detailsPage._requestDetailViewModel.RequestInfo.States.Value.States);
+            var attachmentsPage = new AttachmentsPage(detailsPage._requestDetailViewModel.Attachments);
+            attachmentsPage.viewModel.RequestId = requestId;
 
             // Tabs appear in the order they are added.
-            Children.Add(info);
-            Children.Add(item2);
-            Children.Add(item3);
+            Children.Add(detailsPage);
+            Children.Add(statesPage);
+            Children.Add(attachmentsPage);
         }
     }
 }

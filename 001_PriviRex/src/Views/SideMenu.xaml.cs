@@ -41,8 +41,8 @@ namespace PriviRex.Views
                 // The dictionaries are refreshed only outside kindergarten mode.
                 if (!GlobalSettingsHelper.Instance.IsKindergarten)
                 {
-                    GetStatuses();
                     GetStates();
+                    GetStatuses();
                 }
             }).ContinueWith(t =>
             {
@@ -58,7 +58,7 @@ namespace PriviRex.Views
 
 
 
-        void GetStatuses()
+        void GetStates()
         {
             Task.Run(async () =>
             {
@@ -71,7 +71,7 @@ namespace PriviRex.Views
                 {
                     // Translations from all dictionaries are pooled and grouped by Id, so each
                     // text keeps its source order within its group.
-                    var p2 = result.Data
+                    var translations = result.Data
                         .SelectMany(u => u.Translations)
                         .GroupBy(u => u.Id)
                         .Select(u => new
@@ -82,7 +82,7 @@ namespace PriviRex.Views
                     rep.DeleteRange(rep.Get());
                     // Each group needs at least three texts, in the order Russian, Kazakh,
                     // English; a group with fewer throws inside the task and nothing is inserted.
-                    rep.Insert(p2.Select(u => new States
+                    rep.Insert(translations.Select(u => new States
                     {
                         Code = u.Key,
                         NameKz = u.Texts[1],
@@ -93,7 +93,7 @@ namespace PriviRex.Views
                 }
             });
         }
-        void GetStates()
+        void GetStatuses()
         {
             Task.Run(async () =>
             {
@@ -104,14 +104,14 @@ namespace PriviRex.Views
 
                 if (result.Data != null && result.IsSuccess)
                 {
-                    var p2 = result.Data
+                    var translations = result.Data
                         .SelectMany(u => u.Translations)
                         .GroupBy(u => u.Id)
                         .Select(u => new
                             {Key = u.Key, Texts = u.Select(x => x.Text).ToArray()});
                     var rep = new Repository<Statuses>();
                     rep.DeleteRange(rep.Get());
-                    rep.Insert(p2.Select(u => new Statuses
+                    rep.Insert(translations.Select(u => new Statuses
                     {
                         Code = u.Key,
                         NameKz = u.Texts[1],

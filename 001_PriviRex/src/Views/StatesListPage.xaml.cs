@@ -29,7 +29,6 @@ namespace PriviRex.Views
 
         async void Button_Clicked(object sender, EventArgs e)
         {
-            var vm = _viewModel;
         }
     }
 }

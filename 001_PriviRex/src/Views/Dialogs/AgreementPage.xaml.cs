@@ -21,8 +21,8 @@ namespace PriviRex.Views.Dialogs
         public AgreementPage(MasterDetailPage page, INavigation navigation)
         {
             _page = page;
-            Basics.DisplayAlertNotifier _messager = new Basics.DisplayAlertNotifier(this);
-            BindingContext = _viewModel = new AgreementViewModel(navigation, _messager);
+            var notifier = new Basics.DisplayAlertNotifier(this);
+            BindingContext = _viewModel = new AgreementViewModel(navigation, notifier);
             _viewModel.ParrentContextPage = page;
             // Must run before the template lookup below, because it creates Content and the merged
             // region dictionaries that the region-keyed lookup reads.

@@ -21,24 +21,23 @@ namespace PriviRex.Views.Dialogs
             InitializeComponent();
             file_base64 = base64;
 
-            var filePath = "";
             var assetsManager = DependencyService.Resolve<IAssetsManager>();
             var fileResolver = DependencyService.Get<IFilePathProvider>();
 
             // The template is chosen by content type, then its placeholders are filled in below.
             var fileName = isPdf ? "pdfview.html" : "image.html";
-            filePath = assetsManager.Get(fileName);
+            var html = assetsManager.Get(fileName);
 
             // Page "2" only when the content is a PDF or the app is in kindergarten mode, and the
             // culture string is not exactly "ru-Ru"; every other case gets "1".
             var page = (isPdf || GlobalSettingsHelper.Instance.IsKindergarten) && GlobalSettingsHelper.Instance.CurrentCulture != "ru-Ru" ? "2" : "1";
             // The base64 payload goes in before the page number so the whole template is searched
             // for "pageNumber" afterwards.
-            filePath = filePath.Replace("base64string", base64);
-            filePath = filePath.Replace("pageNumber", page);
+            html = html.Replace("base64string", base64);
+            html = html.Replace("pageNumber", page);
             WebView.Source = new HtmlWebViewSource {
                 BaseUrl = fileResolver.GetBundlePath(),
-                Html = filePath
+                Html = html
             };
         }
 
