@@ -42,7 +42,7 @@ namespace PriviRex.Droid.Renderers
                 }
                 if (!customEntry.EnableAutofill)
                     Control.InputType |= Android.Text.InputTypes.TextFlagNoSuggestions;
-                Android.Graphics.Drawables.GradientDrawable gdDefault = new Android.Graphics.Drawables.GradientDrawable();
+                var gdDefault = new GradientDrawable();
                 // The border thickness is passed as raw pixels, not converted from dp, while the
                 // corner radius is converted.
                 gdDefault.SetStroke(customEntry.BorderThickness, customEntry.BorderColor.ToAndroid());
@@ -50,7 +50,7 @@ namespace PriviRex.Droid.Renderers
                 Control.SetBackground(gdDefault);
                 // A fixed horizontal padding of 12 dp is applied on both sides. Vertical padding
                 // is kept.
-                Control.SetPadding((int)DpToPixels(Context, System.Convert.ToSingle(12)), Control.PaddingTop, (int)DpToPixels(Context, System.Convert.ToSingle(12)), Control.PaddingBottom);
+                Control.SetPadding((int)DpToPixels(Context, 12), Control.PaddingTop, (int)DpToPixels(Context, 12), Control.PaddingBottom);
             }
         }
 

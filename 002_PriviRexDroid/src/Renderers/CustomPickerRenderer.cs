@@ -50,7 +50,7 @@ namespace PriviRex.Droid.Renderers
 
                 // Only horizontal padding is changed, to 12dp each side; top and bottom keep the
                 // control's own values.
-                Control.SetPadding((int)DpToPixels(Context, Convert.ToSingle(12)), Control.PaddingTop, (int)DpToPixels(Context, Convert.ToSingle(12)), Control.PaddingBottom);
+                Control.SetPadding((int)DpToPixels(Context, 12), Control.PaddingTop, (int)DpToPixels(Context, 12), Control.PaddingBottom);
 
                 // Removed first, so a renderer that gets a new element keeps one handler; it is
                 // removed again in Dispose.

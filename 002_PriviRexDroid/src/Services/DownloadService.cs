@@ -24,11 +24,11 @@ namespace PriviRex.Droid.Services
                 // so writing may still fail and end in the catch.
                 if (await CrossPermissions.Current.CheckPermissionStatusAsync(Permission.Storage) != PermissionStatus.Granted)
                 {
-                    var results2 = await CrossPermissions.Current.RequestPermissionsAsync(Permission.Storage);
+                    var results = await CrossPermissions.Current.RequestPermissionsAsync(Permission.Storage);
                     //Best practice to always check that the key exists
-                    if (results2.ContainsKey(Permission.Storage))
+                    if (results.ContainsKey(Permission.Storage))
                     {
-                        var result2 = results2[Permission.Storage];
+                        var status = results[Permission.Storage];
                     }
                 }
                 string extension = "";

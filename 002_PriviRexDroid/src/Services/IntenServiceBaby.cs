@@ -45,14 +45,14 @@ namespace PriviRex.Droid.Services
             // "new message" text.
             var notificationService = DependencyService.Resolve<IPushNotification>();
             string message = intent.GetStringExtra("MESSAGE");
-            notificationService.SendNotification(message, $"Новое сообщение - {DateTime.Now.ToString()}");
+            notificationService.SendNotification(message, $"Новое сообщение - {DateTime.Now}");
 
-            string strValue = intent.GetStringExtra("Test_Message");
+            string testMessage = intent.GetStringExtra("Test_Message");
             // Broadcasts MY_ACTION with Test_Message plus a suffix appended. A missing extra
             // yields only the suffix.
-            Intent intent1 = new Intent("MY_ACTION");
-            intent1.PutExtra("Test_Message", strValue + "Readers....!!!!!");
-            SendBroadcast(intent1);
+            Intent broadcastIntent = new Intent("MY_ACTION");
+            broadcastIntent.PutExtra("Test_Message", testMessage + "Readers....!!!!!");
+            SendBroadcast(broadcastIntent);
         }
     }
 }

@@ -17,7 +17,7 @@ namespace PriviRex.Droid.Services
         {
             // From Android 8.0 (API 26) notifications need a channel, so the Oreo variants create
             // one first.
-            if ((int)Build.VERSION.SdkInt >= (int)BuildVersionCodes.O)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.O)
             {
                 this.SendSmallNotificationForOreo(title, text);
             }
@@ -29,7 +29,7 @@ namespace PriviRex.Droid.Services
 
         public void SendNotification(string title, string text, string summary)
         {
-            if ((int)Build.VERSION.SdkInt >= (int)BuildVersionCodes.O)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.O)
             {
                 this.SendBigNotificationForOreo(title, text, summary);
             }
@@ -46,7 +46,6 @@ namespace PriviRex.Droid.Services
         void SendSmallNotificationForOther(string title, string text)
         {
             var notificationManager = (NotificationManager)Android.App.Application.Context.GetSystemService(Android.App.Application.NotificationService);
-            Notification notification;
 
             var intent = new Android.Content.Intent(Android.App.Application.Context, typeof(MainActivity));
             // Request code 1 with no flags, so an existing PendingIntent with the same request
@@ -61,7 +60,7 @@ namespace PriviRex.Droid.Services
             notificationBuilder.SetContentIntent(pendingIntent);
             notificationBuilder.SetOngoing(true);
             notificationBuilder.Build();
-            notification = notificationBuilder.Notification;
+            var notification = notificationBuilder.Notification;
             notificationManager.Notify(11, notification);
 
         }
@@ -79,9 +78,8 @@ namespace PriviRex.Droid.Services
             global::Android.Graphics.Drawables.Drawable icon = Application.Context.GetDrawable(Resource.Drawable.notification_icon);
             // The bitmap is decoded from the app's own resources, where its resource id lives.
             Bitmap bmp = BitmapFactory.DecodeResource(Application.Context.Resources, Resource.Drawable.notification_icon);
-            // The raw flag value is PendingIntentFlags.UpdateCurrent, so the extras of an existing
-            // pending intent are replaced.
-            var pendingIntent = PendingIntent.GetActivity(Application.Context, 1, intent, (PendingIntentFlags)134217728);
+            // UpdateCurrent replaces the extras of an existing pending intent.
+            var pendingIntent = PendingIntent.GetActivity(Application.Context, 1, intent, PendingIntentFlags.UpdateCurrent);
             var notificationManager = (NotificationManager)Application.Context.GetSystemService(Application.NotificationService);
 
             var notificationChannel = new NotificationChannel(channelId, channelId, NotificationImportance.High);
@@ -113,7 +111,6 @@ namespace PriviRex.Droid.Services
         void SendBigNotificationForOther(string title, string text, string summary)
         {
             var notificationManager = (NotificationManager)Android.App.Application.Context.GetSystemService(Android.App.Application.NotificationService);
-            Notification notification;
 
             var intent = new Android.Content.Intent(Android.App.Application.Context, typeof(MainActivity));
             var pendingIntent = PendingIntent.GetActivity(Android.App.Application.Context, 1, intent, 0);
@@ -126,7 +123,7 @@ namespace PriviRex.Droid.Services
             notificationBuilder.SetOngoing(true);
             notificationBuilder.CreateBigText(text, summary);
             notificationBuilder.Build();
-            notification = notificationBuilder.Notification;
+            var notification = notificationBuilder.Notification;
             notificationManager.Notify(11, notification);
 
         }
@@ -145,7 +142,7 @@ namespace PriviRex.Droid.Services
             intent.PutExtra("HELO", "HELO");
             global::Android.Graphics.Drawables.Drawable icon = Application.Context.GetDrawable(Resource.Drawable.notification_icon);
             Bitmap bmp = BitmapFactory.DecodeResource(Application.Context.Resources, Resource.Drawable.notification_icon);
-            var pendingIntent = PendingIntent.GetActivity(Application.Context, 1, intent, (PendingIntentFlags)134217728);
+            var pendingIntent = PendingIntent.GetActivity(Application.Context, 1, intent, PendingIntentFlags.UpdateCurrent);
             var notificationManager = (NotificationManager)Application.Context.GetSystemService(Application.NotificationService);
 
             var notificationChannel = new NotificationChannel(channelId, channelId, NotificationImportance.High);
@@ -169,7 +166,7 @@ namespace PriviRex.Droid.Services
             notificationManager.Notify(1100, notification);
         }
     }
-    static class Baby
+    static class NotificationBuilderExtensions
     {
         /// <summary>
         /// Applies BigTextStyle with the body and summary and returns the builder so calls can be
