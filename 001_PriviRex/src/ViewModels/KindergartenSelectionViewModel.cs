@@ -135,23 +135,23 @@ namespace PriviRex.ViewModels
     {
         public static int Define(string guid)
         {
-            if (guid == "e88b9aad-ed2d-4c09-a224-cb1c4e320d5d") return 0;
-            if (guid == "395dad7e-d79c-4da1-8376-ed23540e2ba2") return 1;
+            if (guid == StepDefinitions.Goverenment) return 0;
+            if (guid == StepDefinitions.Private) return 1;
             // The numbers are not in guid order: this guid gives 3 and the next gives 2, and 4 is
             // never produced.
-            if (guid == "0f96e1d3-871e-4fbd-aa74-40623a9110b4") return 3;
-            if (guid == "0e7e009d-c394-44e0-8d26-6da8d3793030") return 2;
-            if (guid == "0576ef42-af7b-4d45-b0cf-4c56fa78dfc8") return 5;
+            if (guid == StepDefinitions.Minicenter) return 3;
+            if (guid == StepDefinitions.Vilaged) return 2;
+            if (guid == StepDefinitions.PreSchool) return 5;
             // Any other guid, including empty or null, yields -1.
             return -1;
         }
         public static string DefineTitle(string guid)
         {
-            if (guid == "e88b9aad-ed2d-4c09-a224-cb1c4e320d5d") return Resource.Goverenment;
-            if (guid == "395dad7e-d79c-4da1-8376-ed23540e2ba2") return Resource.Private;
-            if (guid == "0f96e1d3-871e-4fbd-aa74-40623a9110b4") return Resource.Minicenter;
-            if (guid == "0e7e009d-c394-44e0-8d26-6da8d3793030") return Resource.Vilaged;
-            if (guid == "0576ef42-af7b-4d45-b0cf-4c56fa78dfc8") return Resource.PreSchool;
+            if (guid == StepDefinitions.Goverenment) return Resource.Goverenment;
+            if (guid == StepDefinitions.Private) return Resource.Private;
+            if (guid == StepDefinitions.Minicenter) return Resource.Minicenter;
+            if (guid == StepDefinitions.Vilaged) return Resource.Vilaged;
+            if (guid == StepDefinitions.PreSchool) return Resource.PreSchool;
             return Resource.SelectSolvirel;
         }
     }

@@ -1,3 +1,4 @@
+using DTO;
 using PriviRex.Basics;
 using PriviRex.Renderers;
 using PriviRex.Resources;
@@ -53,11 +54,11 @@ namespace PriviRex.Views.Dialogs
             // Keys must match ActionViewModel.Definition exactly, including case, because the
             // dictionary uses the default ordinal comparer; adding a duplicate key throws
             // ArgumentException.
-            KindergartenType_LocalizedName.Add("e88b9aad-ed2d-4c09-a224-cb1c4e320d5d", Resource.GovermentKindergarten);
-            KindergartenType_LocalizedName.Add("395dad7e-d79c-4da1-8376-ed23540e2ba2", Resource.PrivateKindergarten);
-            KindergartenType_LocalizedName.Add("0f96e1d3-871e-4fbd-aa74-40623a9110b4", Resource.MiniCenterKindergarten);
-            KindergartenType_LocalizedName.Add("0e7e009d-c394-44e0-8d26-6da8d3793030", Resource.VillageKindergarten);
-            KindergartenType_LocalizedName.Add("0576ef42-af7b-4d45-b0cf-4c56fa78dfc8", Resource.PreschoolKindergarten);
+            KindergartenType_LocalizedName.Add(StepDefinitions.Goverenment, Resource.GovermentKindergarten);
+            KindergartenType_LocalizedName.Add(StepDefinitions.Private, Resource.PrivateKindergarten);
+            KindergartenType_LocalizedName.Add(StepDefinitions.Minicenter, Resource.MiniCenterKindergarten);
+            KindergartenType_LocalizedName.Add(StepDefinitions.Vilaged, Resource.VillageKindergarten);
+            KindergartenType_LocalizedName.Add(StepDefinitions.PreSchool, Resource.PreschoolKindergarten);
             KindergartenType_LocalizedName.Add("3789ad7e-d79c-4da1-8376-ed23540e2ba2", Resource.NurseryKindergarten);
         }
 
