@@ -19,7 +19,7 @@ namespace PriviRex.Views.Dialogs
         /// <summary>
         /// Handles the Russian button; otherwise identical to Kazakh_OnClicked.
         /// </summary>
-        void Button_OnClicked(object sender, EventArgs e)
+        void Russian_OnClicked(object sender, EventArgs e)
         {
             GlobalSettingsHelper.Instance.CurrentCulture = "ru-Ru";
             // Set before the new MainPage is built, so its localized texts load in the chosen
