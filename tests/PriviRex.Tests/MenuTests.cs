@@ -83,13 +83,8 @@ namespace PriviRex.Tests
             Phone.WaitFor(() => GlobalSettingsHelper.Instance.ApplicantBirthDate == "03.11.1985", "the first person's stored profile");
             Phone.TapText(main.Master, "Выход");
 
-            var page = Phone.WaitForPage<SendSmsCodePage>();
-            var model = (AuthinticationViewModel)page.BindingContext;
-            Phone.WaitFor(() => model.AreaCollection.Count > 0 && !model.IsBusy, "the districts");
-            foreach (var digit in "7023334455")
-            {
-                Entry(page, "PhoneEntry").Text += digit;
-            }
+            var page = SignInTests.SignInPageWithDistricts();
+            SignInTests.Type(Entry(page, "PhoneEntry"), "7023334455");
             Phone.Tap(Phone.Button(page, "Получить код по SMS"));
             Phone.Answer("Код отправлен на ваш номер");
             var second = Phone.WaitForPage<AuthinticationPage>();

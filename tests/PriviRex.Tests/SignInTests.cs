@@ -17,6 +17,14 @@ namespace PriviRex.Tests
         private static SendSmsCodePage SignInPage()
         {
             Phone.Launch();
+            return SignInPageWithDistricts();
+        }
+
+        /// <summary>
+        /// Waits for the sign-in page and its district list, as a user waits before typing.
+        /// </summary>
+        internal static SendSmsCodePage SignInPageWithDistricts()
+        {
             var page = Phone.WaitForPage<SendSmsCodePage>();
             var model = (AuthinticationViewModel)page.BindingContext;
             Phone.WaitFor(() => model.AreaCollection.Count > 0 && !model.IsBusy, "the districts");
@@ -28,7 +36,7 @@ namespace PriviRex.Tests
         /// <summary>
         /// Types the digits one by one after what the entry shows, as a user does.
         /// </summary>
-        private static void Type(Entry entry, string text)
+        internal static void Type(Entry entry, string text)
         {
             foreach (var c in text)
             {
